@@ -1,0 +1,146 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TMPro;
+using Unity.Netcode;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The player's typed input: each command feeds the stand-in engine, then runs the frames it takes.
+/// </summary>
+public static class Commands
+{
+    /// <summary>
+    /// Runs one command line and returns what it prints (empty for most).
+    /// </summary>
+    public static string Execute(string line)
+    {
+        string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+        {
+            return "";
+        }
+
+        string arg = words.Length > 1 ? words[1] : "";
+        string rest = words.Length > 2 ? words[2] : "";
+        switch (words[0])
+        {
+            case "click":
+                Find(arg).GetComponent<Button>().Click();
+                break;
+            case "type":
+                GameObject field = Find(arg);
+                if (field.TryGetComponent(out TMP_InputField tmpField))
+                {
+                    tmpField.text = rest;
+                }
+                else
+                {
+                    field.GetComponent<InputField>().text = rest;
+                }
+                break;
+            case "slide":
+                Find(arg).GetComponent<Slider>().value = Number(rest);
+                break;
+            case "press":
+            case "release":
+                SetInput(arg, words[0] == "press");
+                break;
+            case "axis":
+                Input.SetAxis(arg, Number(rest));
+                break;
+            case "mouse":
+                Input.mousePosition = new Vector3(Number(arg), Number(rest), 0);
+                break;
+            case "wait":
+                Engine.Run(Number(arg));
+                return "";
+            case "step":
+                for (int i = arg.Length > 0 ? int.Parse(arg) : 1; i > 1; i--)
+                {
+                    Engine.Step();
+                }
+                break;
+            case "connect":
+                Engine.Step();
+                return "client " + NetworkManager.Singleton.AddRemoteClient();
+            case "disconnect":
+                NetworkManager.Singleton.DisconnectClient(ulong.Parse(arg));
+                break;
+            case "seed":
+                UnityEngine.Random.InitState(int.Parse(arg));
+                return "";
+            case "show":
+                return Show();
+            case "where":
+                Transform target = Find(arg).transform;
+                return arg + " at " + target.position + " facing " + target.eulerAngles.y.ToString("0", CultureInfo.InvariantCulture);
+            default:
+                return "unknown command: " + words[0];
+        }
+
+        Engine.Step();
+        return "";
+    }
+
+    /// <summary>
+    /// The active object of that name; the newest one where several share it.
+    /// </summary>
+    public static GameObject Find(string name)
+    {
+        GameObject found = Engine.Objects.LastOrDefault(go => go != null && go.activeInHierarchy && go.name == name);
+        if (found == null)
+        {
+            throw new ArgumentException("no active object named " + name);
+        }
+        return found;
+    }
+
+    private static float Number(string text)
+    {
+        return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    private static void SetInput(string key, bool down)
+    {
+        if (key.StartsWith("Mouse"))
+        {
+            Input.SetMouseButton(int.Parse(key.Substring(5)), down);
+        }
+        else if (key.StartsWith("Fire"))
+        {
+            Input.SetButton(key, down);
+        }
+        else
+        {
+            Input.SetKey(Enum.Parse<KeyCode>(key), down);
+        }
+    }
+
+    /// <summary>
+    /// The screen as text: every active object that shows a text, a button, a field, a slider or an icon.
+    /// </summary>
+    private static string Show()
+    {
+        StringBuilder screen = new StringBuilder();
+        foreach (GameObject go in Engine.Objects.Where(go => go != null && go.activeInHierarchy))
+        {
+            string shown = go.TryGetComponent(out TextMeshProUGUI tmp) ? "\"" + tmp.text + "\""
+                : go.TryGetComponent(out Text text) ? "\"" + text.text + "\""
+                : go.TryGetComponent(out TMP_InputField tmpField) ? "field \"" + tmpField.text + "\""
+                : go.TryGetComponent(out InputField field) ? "field \"" + field.text + "\""
+                : go.TryGetComponent(out Slider slider) ? "slider " + slider.value
+                : go.TryGetComponent(out Button button) ? "button"
+                : go.TryGetComponent(out Image image) && image.enabled ? "icon"
+                : go.name.EndsWith("Screen") ? "screen"
+                : null;
+            if (shown != null)
+            {
+                screen.AppendLine(go.name + ": " + shown);
+            }
+        }
+        return screen.ToString().TrimEnd();
+    }
+}

@@ -1,0 +1,210 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The split-screen scene (jobs 24-27), loaded by StartMenu's LocalBtn.
+/// </summary>
+public static partial class Scenes
+{
+    /// <summary>
+    /// Builds the MainGameLocal scene: level, bonuses, obstacles, player 1 with its camera, the player 2 prefab,
+    /// the UI and the CakePartyManagerLocal with its prefabs.
+    /// </summary>
+    private static void MainGameLocal()
+    {
+        MakeWorld();
+        GameObject cupcake = MakeCupcake();
+        MakeObstacleManager(cupcake);
+        BonusManagerLocal bonusManager = Make("BonusManagerLocal", null, null, typeof(BonusManagerLocal)).GetComponent<BonusManagerLocal>();
+        Set(bonusManager, "AllBonuses", MakeSceneBonuses(new Vector3(-21, 0, 12), new Vector3(6, 0, 0)));
+        List<GameObject> spawnerBonuses = MakeSpawnerBonuses();
+        MakeBonusSpawner(0, new Vector3(-10, 0, -12), true, spawnerBonuses);
+        MakeBonusSpawner(1, new Vector3(10, 0, -12), true, spawnerBonuses);
+
+        List<GameObject> thrownItems = MakeThrownItems();
+        MakeLocalPlayer("LocalPlayer1", true, cupcake, thrownItems, null);
+        MakeCamera("Camera1", "MainCamera", null);
+        GameObject secondPlayer = Make("Player2Rig");
+        MakeLocalPlayer("LocalPlayer2", false, cupcake, thrownItems, secondPlayer.transform);
+        MakeCamera("Camera2", null, secondPlayer.transform);
+        Make("AudioListener", secondPlayer.transform, null, typeof(SplitScreenAListener));
+
+        MakeLocalUI(Asset(secondPlayer));
+
+        CakePartyManagerLocal manager = Make("CakePartyManagerLocal", null, null, typeof(CakePartyManagerLocal)).GetComponent<CakePartyManagerLocal>();
+        Set(manager, "ChibiPrefabs", MakeModels("Chibi"));
+        Set(manager, "PuffedPrefabs", MakeModels("Puffed"));
+        Set(manager, "ApplejackHat", MakeHat(true));
+        Set(manager, "Music", MakeSound("Music", manager.transform));
+    }
+
+    /// <summary>
+    /// A camera 25 up and 25 behind the origin, as the players' follow offset.
+    /// </summary>
+    private static void MakeCamera(string name, string tag, Transform parent)
+    {
+        Make(name, parent, tag, typeof(Camera)).transform.position = new Vector3(0, 25, -25);
+    }
+
+    /// <summary>
+    /// A local player: PlayerCtrlLocal, Rigidbody, the puffed sphere (a disabled trigger) and the capsule, tag
+    /// "Player", an Animator with the clips' events, child 0 the chibi and child 1 the puffed model, its sounds.
+    /// </summary>
+    private static void MakeLocalPlayer(string name, bool first, GameObject cupcake, List<GameObject> thrownItems, Transform parent)
+    {
+        GameObject player = Make(name, parent, "Player", typeof(PlayerCtrlLocal));
+        Rigidbody rig = AddKinematic(player);
+        rig.drag = 5;
+        rig.constraints = RigidbodyConstraints.FreezeRotation;
+        AddSphere(player, 1.5f, true).enabled = false;
+        player.AddComponent<CapsuleCollider>().radius = 1;
+        BindPlayerAnimator(player.AddComponent<Animator>());
+
+        PlayerCtrlLocal ctrl = player.GetComponent<PlayerCtrlLocal>();
+        Set(ctrl, "isFirstPlayer", first);
+        Set(ctrl, "ChibiFull", MakeModel("Chibi", player.transform));
+        GameObject puffed = MakeModel("Puffed", player.transform);
+        puffed.SetActive(false);
+        Set(ctrl, "PuffedFull", puffed);
+        Set(ctrl, "Cupcake", cupcake);
+        Set(ctrl, "Bonuses", thrownItems);
+        foreach (string sound in new[] { "Clop", "Roll", "Slide", "Throw", "ItemPicked", "PanPicked", "BlowingUp", "DeflateDown", "Hited", "Desaturate", "Flatten" })
+        {
+            Set(ctrl, sound, MakeSound(sound, player.transform));
+        }
+    }
+
+    /// <summary>
+    /// The local UI (UICtrlLocal): child 0 the StatusScreen with the two HUDs, the clock, the countdown and the
+    /// scoreboard; then the prepare, pause and end screens, every serialized field filled.
+    /// </summary>
+    private static void MakeLocalUI(GameObject playerPrefab)
+    {
+        UICtrlLocal ui = Make("UI", null, null, typeof(UICtrlLocal)).GetComponent<UICtrlLocal>();
+        Transform status = Make("StatusScreen", ui.transform).transform;
+        MakeHud(ui, status, "1");
+        MakeHud(ui, status, "2");
+        Set(ui, "ChocolateVignette", MakeVignette());
+        Set(ui, "PlayerPrefab", playerPrefab);
+        Set(ui, "CountDown", MakeText("CountDown", status));
+        Set(ui, "TimersArrow", Make("TimersArrow", Make("Clock", status).transform).transform);
+        List<GameObject> scoreIcons = new List<GameObject>();
+        List<TextMeshProUGUI> scoreTexts = new List<TextMeshProUGUI>();
+        for (int i = 0; i < 2; i++)
+        {
+            Transform slot = Make("ScoreSlot" + i, status).transform;
+            slot.gameObject.SetActive(false);
+            scoreIcons.Add(MakeCharacterIcons("CharactersInGameGO" + i, slot));
+            scoreTexts.Add(MakeText("PlayersPointsTxt" + i, slot, "0"));
+        }
+        Set(ui, "CharactersInGameGO", scoreIcons);
+        Set(ui, "PlayersPointsTxt", scoreTexts);
+
+        MakeLocalPrepareScreen(ui);
+        MakeLocalPauseAndEndScreens(ui);
+        foreach (string sound in new[] { "ButtonClick", "SliderSwipe", "Selected", "Winding", "EndWinding", "Ticking", "Ring" })
+        {
+            Set(ui, sound, MakeSound(sound, ui.transform));
+        }
+    }
+
+    /// <summary>
+    /// Player n's HUD "Player" + n: the vignette Mask, ChocolateWaveRImg, CupcakesTxt and the eight hidden bonus
+    /// icons (BonusesImg), named with the suffix n.
+    /// </summary>
+    private static void MakeHud(UICtrlLocal ui, Transform status, string n)
+    {
+        Transform hud = Make("Player" + n, status).transform;
+        Make("Mask", hud);
+        Set(ui, "ChocolateWaveRImg" + n, Make("ChocolateWaveRImg" + n, hud, null, typeof(RawImage)).GetComponent<RawImage>());
+        Text cupcakes = Make("CupcakesTxt" + n, hud, null, typeof(Text)).GetComponent<Text>();
+        cupcakes.text = "30";
+        Set(ui, "CupcakesTxt" + n, cupcakes);
+        List<Image> bonusImages = new List<Image>();
+        foreach (string tag in BonusTags)
+        {
+            Image image = MakeIcon(tag + "Img" + n, hud).GetComponent<Image>();
+            image.enabled = false;
+            bonusImages.Add(image);
+        }
+        Set(ui, "BonusesImg" + n, bonusImages);
+    }
+
+    /// <summary>
+    /// The PrepareScreen: the SettingsScreen (TimeToPlaySl, hidden until the manager shows it, with a caption and a
+    /// label; ResumeSettingsBtn) and the hidden PlayerNScreen (PlayerNTxt, the six portraits CharactersImg, each a
+    /// button with a highlight image); then PlayerNBtn with its label, outside both screens, as the UI reads its
+    /// label after hiding them.
+    /// </summary>
+    private static void MakeLocalPrepareScreen(UICtrlLocal ui)
+    {
+        Transform screen = Make("PrepareScreen", ui.transform).transform;
+        Set(ui, "PrepareScreen", screen.gameObject);
+        Transform settings = Make("SettingsScreen", screen).transform;
+        Set(ui, "SettingsScreen", settings.gameObject);
+        Slider slider = Make("TimeToPlaySl", settings, null, typeof(Slider)).GetComponent<Slider>();
+        slider.value = 1;
+        MakeText("Caption", slider.transform, "Время игры");
+        MakeText("Label", slider.transform, "1 минут");
+        slider.gameObject.SetActive(false);
+        Set(ui, "TimeToPlaySl", slider);
+        Set(ui, "ResumeSettingsBtn", MakeButton("ResumeSettingsBtn", settings));
+
+        Transform players = Make("PlayerNScreen", screen).transform;
+        Set(ui, "PlayerNScreen", players.gameObject);
+        Set(ui, "PlayerNTxt", MakeText("PlayerNTxt", players, "Игрок 1"));
+        List<Image> portraits = new List<Image>();
+        foreach (string character in CharacterNames)
+        {
+            Button portrait = MakeButton(character + "Btn", players);
+            MakeIcon("Highlight", portrait.transform);
+            portraits.Add(portrait.gameObject.AddComponent<Image>());
+        }
+        Set(ui, "CharactersImg", portraits);
+        players.gameObject.SetActive(false);
+        Button next = MakeButton("PlayerNBtn", ui.transform);
+        MakeText("Label", next.transform, "Продолжить");
+        Set(ui, "PlayerNBtn", next);
+    }
+
+    /// <summary>
+    /// The PauseScreen (ToMainMenuBtn, ResetInGameBtn, MuteMusicBtn) and the EndScreen (two result slots: character
+    /// icons, name, points, win mark; ResetBtn, shown by the manager), both hidden.
+    /// </summary>
+    private static void MakeLocalPauseAndEndScreens(UICtrlLocal ui)
+    {
+        Transform pause = Make("PauseScreen", ui.transform).transform;
+        Set(ui, "PauseScreen", pause.gameObject);
+        foreach (string button in new[] { "ToMainMenuBtn", "ResetInGameBtn", "MuteMusicBtn" })
+        {
+            Set(ui, button, MakeButton(button, pause));
+        }
+        pause.gameObject.SetActive(false);
+
+        Transform end = Make("EndScreen", ui.transform).transform;
+        Set(ui, "EndScreen", end.gameObject);
+        List<GameObject> icons = new List<GameObject>();
+        List<TextMeshProUGUI> names = new List<TextMeshProUGUI>();
+        List<TextMeshProUGUI> points = new List<TextMeshProUGUI>();
+        List<GameObject> wins = new List<GameObject>();
+        for (int i = 0; i < 2; i++)
+        {
+            Transform slot = Make("EndSlot" + i, end).transform;
+            icons.Add(MakeCharacterIcons("CharactersSlidersGO" + i, slot));
+            names.Add(MakeText("PlayersNameTxt" + i, slot));
+            points.Add(MakeText("PointsTxt" + i, slot));
+            wins.Add(MakeIcon("WinsGO" + i, slot, false));
+            slot.gameObject.SetActive(false);
+        }
+        Set(ui, "CharactersSlidersGO", icons);
+        Set(ui, "PlayersNameTxt", names);
+        Set(ui, "PointsTxt", points);
+        Set(ui, "WinsGO", wins);
+        Button reset = MakeButton("ResetBtn", end);
+        reset.gameObject.SetActive(false);
+        Set(ui, "ResetBtn", reset);
+        end.gameObject.SetActive(false);
+    }
+}

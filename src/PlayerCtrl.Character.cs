@@ -1,0 +1,20 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class PlayerCtrl
+{
+    #region Character
+
+    /// <summary>
+    /// CakePartyManager replaces the models (children 0 and 1) with the chosen character's, so
+    /// the references to them follow.
+    /// </summary>
+    public void SetCharacterModels(GameObject Chibi, GameObject Puffed)
+    {
+        ChibiFull = Chibi;
+        PuffedFull = Puffed;
+    }
+
+    #endregion
+}

@@ -1,0 +1,302 @@
+// Part of the UnityEngine stand-in (Unity can't be had here): the host's handle on the objects and the frame loop.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
+        internal static readonly List<GameObject> assets = new List<GameObject>();
+        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        private static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
+        private static readonly List<(Object target, double due)> pendingDestroys = new List<(Object, double)>();
+        private static int buildDepth;
+        private static LoopSynchronizationContext context = new LoopSynchronizationContext();
+
+        /// <summary>Every live GameObject of the scene (inactive ones too; prefab assets not).</summary>
+        public static IReadOnlyList<GameObject> Objects => sceneObjects.FindAll(go => !go.destroyed);
+
+        /// <summary>One frame: scene load, Start, FixedUpdate, physics, Update, coroutines, async continuations,
+        /// LateUpdate, destroys, input flags; then time advances by one fixed step.</summary>
+        public static void Step()
+        {
+            InstallContext();
+            SceneManager.LoadPending();
+            for (int i = 0; i < behaviours.Count; i++)
+            {
+                MonoBehaviour b = behaviours[i];
+                if (!b.started && b.awoken && IsLive(b))
+                {
+                    b.started = true;
+                    Messages.Send(b, "Start");
+                }
+            }
+            Broadcast("FixedUpdate");
+            Guard(() => Physics.Simulate(Time.fixedDeltaTime));
+            Broadcast("Update");
+            Coroutine.RunAll();
+            context.RunPending();
+            Broadcast("LateUpdate");
+            DestroyDue();
+            Guard(Input.EndFrame);
+            Time.frameCount++;
+        }
+
+        /// <summary>Steps until that much game time has passed.</summary>
+        public static void Run(float seconds)
+        {
+            int steps = (int)Math.Ceiling(seconds / Time.fixedDeltaTime - 1e-4);
+            for (int i = 0; i < steps; i++)
+            {
+                Step();
+            }
+        }
+
+        /// <summary>Destroys every object (assets and DontDestroyOnLoad ones too) and clears time and pending work.</summary>
+        public static void Reset()
+        {
+            DestroyRoots(sceneObjects.Concat(assets), go => false);
+            sceneObjects.Clear();
+            assets.Clear();
+            behaviours.Clear();
+            pendingAwake.Clear();
+            pendingDestroys.Clear();
+            Coroutine.running.Clear();
+            buildDepth = 0;
+            SceneManager.Reset();
+            Time.frameCount = 0;
+            context = new LoopSynchronizationContext();
+            InstallContext();
+            Guard(Input.Reset);
+            Guard(Physics.Reset);
+            Debug.ErrorCount = 0;
+        }
+
+        /// <summary>Runs a scene builder: Awake of what it adds waits until it returns (creation order, active only).</summary>
+        public static void Build(Action build)
+        {
+            InstallContext();
+            buildDepth++;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                if (--buildDepth == 0)
+                {
+                    while (pendingAwake.Count > 0)
+                    {
+                        MonoBehaviour[] batch = pendingAwake.ToArray();
+                        pendingAwake.Clear();
+                        foreach (MonoBehaviour b in batch)
+                        {
+                            b.awakePending = false;
+                            Refresh(b);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>Turns go and its children into a prefab asset: out of the scene, no messages, kept until Reset.</summary>
+        public static void MakeAsset(GameObject go)
+        {
+            if (go.transform.parent != null)
+            {
+                go.transform.SetParent(null, true);
+            }
+            foreach (GameObject g in Subtree(go))
+            {
+                g.isAsset = true;
+                sceneObjects.Remove(g);
+                assets.Add(g);
+            }
+            RefreshTree(go);
+        }
+
+        internal static void InstallContext()
+        {
+            if (SynchronizationContext.Current != context)
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        internal static void Register(GameObject go)
+        {
+            InstallContext();
+            sceneObjects.Add(go);
+        }
+
+        private static bool IsLive(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
+
+        private static void Broadcast(string message)
+        {
+            int count = behaviours.Count;
+            for (int i = 0; i < count && i < behaviours.Count; i++)
+            {
+                MonoBehaviour b = behaviours[i];
+                if (b.started && IsLive(b))
+                {
+                    Messages.Send(b, message);
+                }
+            }
+        }
+
+        internal static void Guard(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        /// <summary>Brings a behaviour up to date with its object's state: Awake when first active (deferred inside a
+        /// builder), coroutines stopped when inactive. (No script uses OnEnable/OnDisable, so they are not sent.)</summary>
+        internal static void Refresh(MonoBehaviour b)
+        {
+            if (b.destroyed)
+            {
+                return;
+            }
+            if (!b.awoken)
+            {
+                if (buildDepth > 0 && !b.awakePending)
+                {
+                    b.awakePending = true;
+                    pendingAwake.Add(b);
+                }
+                if (buildDepth > 0 || !b.gameObject.activeInHierarchy)
+                {
+                    return;
+                }
+                b.awoken = true;
+                Messages.Send(b, "Awake");
+            }
+            if (!b.gameObject.activeInHierarchy)
+            {
+                Coroutine.Stop(b, c => true);
+            }
+        }
+
+        internal static void RefreshTree(GameObject root)
+        {
+            foreach (MonoBehaviour b in Subtree(root).SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray())
+            {
+                Refresh(b);
+            }
+        }
+
+        /// <summary>root and all its descendants, parents before children.</summary>
+        internal static List<GameObject> Subtree(GameObject root)
+        {
+            List<GameObject> found = new List<GameObject> { root };
+            for (int i = 0; i < found.Count; i++)
+            {
+                found.AddRange(found[i].transform.children.Select(child => child.gameObject));
+            }
+            return found;
+        }
+
+        /// <summary>Active scene GameObjects and their components (enabled or not) of type T, in creation order.</summary>
+        internal static IEnumerable<T> FindAll<T>() where T : class
+        {
+            return sceneObjects.Where(go => !go.destroyed && go.activeInHierarchy).ToArray()
+                .SelectMany(go => (go is T self ? new[] { self } : Array.Empty<T>()).Concat(go.GetComponents<T>()));
+        }
+
+        internal static void ScheduleDestroy(Object target, double due) => pendingDestroys.Add((target, due));
+
+        private static void DestroyDue()
+        {
+            Predicate<(Object target, double due)> isDue = p => p.due <= Time.Now + 1e-6;
+            List<(Object target, double due)> due;
+            while ((due = pendingDestroys.FindAll(isDue)).Count > 0)
+            {
+                pendingDestroys.RemoveAll(isDue);
+                due.ForEach(p => DestroyNow(p.target));
+            }
+            Compact();
+        }
+
+        private static void Compact()
+        {
+            sceneObjects.RemoveAll(go => go.destroyed);
+            assets.RemoveAll(go => go.destroyed);
+            behaviours.RemoveAll(b => b.destroyed);
+        }
+
+        /// <summary>Destroys every root not kept by DontDestroyOnLoad, with its children (prefab assets stay).</summary>
+        internal static void UnloadScene()
+        {
+            DestroyRoots(sceneObjects, go => go.dontDestroyOnLoad);
+            Compact();
+        }
+
+        private static void DestroyRoots(IEnumerable<GameObject> objects, Func<GameObject, bool> keep)
+        {
+            foreach (GameObject go in objects.Where(go => go.transform.parent == null && !keep(go)).ToArray())
+            {
+                DestroyNow(go);
+            }
+        }
+
+        private static void DestroyNow(Object target)
+        {
+            if (target.destroyed)
+            {
+                return;
+            }
+            if (target is GameObject go)
+            {
+                DestroyTree(go);
+            }
+            else if (target is Transform)
+            {
+                Debug.LogError("Destroying the Transform of " + target.name + " is not allowed; destroy its GameObject.");
+            }
+            else if (target is Component component)
+            {
+                if (component is MonoBehaviour b)
+                {
+                    Farewell(b);
+                }
+                component.destroyed = true;
+                component.gameObject.components.Remove(component);
+            }
+        }
+
+        private static void DestroyTree(GameObject root)
+        {
+            List<GameObject> tree = Subtree(root);
+            foreach (MonoBehaviour b in tree.SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray())
+            {
+                Farewell(b);
+            }
+            root.transform.Attach(null);
+            foreach (GameObject go in tree)
+            {
+                go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
+        }
+
+        private static void Farewell(MonoBehaviour b)
+        {
+            if (b.awoken)
+            {
+                Messages.Send(b, "OnDestroy");
+            }
+            Coroutine.Stop(b, c => true);
+        }
+    }
+}

@@ -1,0 +1,146 @@
+// Stand-in for UnityEngine.GameObject (Unity can't be had here): only what the scripts and the other stand-ins call.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool isAsset;
+        internal bool dontDestroyOnLoad;
+
+        public GameObject(string name = "New Game Object")
+        {
+            this.name = name;
+            transform = (Transform)CreateComponent(typeof(Transform));
+            Engine.Register(this);
+        }
+
+        public Transform transform { get; }
+
+        public GameObject gameObject => this;
+
+        public string tag { get; set; } = "Untagged";
+
+        public int layer { get; set; }
+
+        public bool activeSelf { get; internal set; } = true;
+
+        /// <summary>Active itself and all its parents, and part of the scene (a prefab asset never is).</summary>
+        public bool activeInHierarchy => !isAsset && ActiveInTree;
+
+        internal bool ActiveInTree => activeSelf && (transform.parent == null || transform.parent.gameObject.ActiveInTree);
+
+        public bool CompareTag(string tag) => this.tag == tag;
+
+        public void SetActive(bool value)
+        {
+            if (activeSelf != value)
+            {
+                activeSelf = value;
+                Engine.RefreshTree(this);
+            }
+        }
+
+        /// <summary>Creates the component without sending any message (Awake comes from the caller).</summary>
+        internal Component CreateComponent(Type type)
+        {
+            GameObject outer = Component.constructingFor;
+            Component.constructingFor = this;
+            Component component;
+            try
+            {
+                component = (Component)Activator.CreateInstance(type, true);
+            }
+            finally
+            {
+                Component.constructingFor = outer;
+            }
+            component.gameObject = this;
+            components.Add(component);
+            if (component is MonoBehaviour behaviour)
+            {
+                Engine.behaviours.Add(behaviour);
+            }
+            return component;
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        /// <summary>Awake runs at once if the object is active (after the builder, inside Engine.Build).</summary>
+        public Component AddComponent(Type componentType)
+        {
+            if (componentType == typeof(Transform))
+            {
+                return transform;
+            }
+            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && components.Any(c => !c.destroyed && c.GetType() == componentType))
+            {
+                Debug.LogError("Can't add " + componentType.Name + " to " + name + ": it already has one.");
+                return null;
+            }
+            Component component = CreateComponent(componentType);
+            if (component is MonoBehaviour behaviour)
+            {
+                Engine.Refresh(behaviour);
+            }
+            return component;
+        }
+
+        public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+
+        /// <summary>This object and its descendants, depth first; without includeInactive only active ones.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> found = new List<T>();
+            CollectInChildren(found, includeInactive);
+            return found.ToArray();
+        }
+
+        private void CollectInChildren<T>(List<T> found, bool includeInactive)
+        {
+            if (includeInactive || ActiveInTree)
+            {
+                found.AddRange(GetComponents<T>());
+                foreach (Transform child in transform.children)
+                {
+                    child.gameObject.CollectInChildren(found, includeInactive);
+                }
+            }
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.ActiveInTree && t.gameObject.TryGetComponent(out T found))
+                {
+                    return found;
+                }
+            }
+            return default;
+        }
+
+        /// <summary>Calls the named method (any visibility) on every MonoBehaviour of this object,
+        /// passing value when the method takes one parameter.</summary>
+        public void SendMessage(string methodName, object value = null) => Messages.SendMessage(this, methodName, value);
+
+        public static GameObject Find(string name) => Engine.FindAll<GameObject>().FirstOrDefault(go => go.name == name);
+
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.FindAll<GameObject>().Where(go => go.tag == tag).ToArray();
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for UnityEngine's Animator (Unity can't be had here): bool parameters, and events the host binds to them.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // No clips are played. In their place the host binds a parameter's value to the animation events the
+    // clip would send: BindEvents("isPuff", true, "PlaySoundBlowingUp") makes SetBool("isPuff", true),
+    // when it changes the value, send PlaySoundBlowingUp to this object (synchronously, in the order
+    // given), as long as the animator is enabled and its object active.
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+
+        // Bindings are part of the "controller", so a clone made by Instantiate keeps them.
+        [CopyOnInstantiate]
+        private List<EventBinding> bindings = new List<EventBinding>();
+
+        public bool GetBool(string name)
+        {
+            bool value;
+            return bools.TryGetValue(name, out value) && value;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            bool old = GetBool(name);
+            bools[name] = value;
+            if (old == value || !enabled || !gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (EventBinding binding in bindings.ToArray())
+            {
+                if (binding.Parameter == name && binding.Value == value)
+                {
+                    foreach (string eventName in binding.Events)
+                    {
+                        gameObject.SendMessage(eventName);
+                    }
+                }
+            }
+        }
+
+        // Host hook: when SetBool changes parameter to value, each of events is sent by name, in order,
+        // to this animator's GameObject.
+        public void BindEvents(string parameter, bool value, params string[] events)
+        {
+            bindings.Add(new EventBinding(parameter, value, (string[])events.Clone()));
+        }
+
+        private sealed class EventBinding
+        {
+            public readonly string Parameter;
+            public readonly bool Value;
+            public readonly string[] Events;
+
+            public EventBinding(string parameter, bool value, string[] events)
+            {
+                Parameter = parameter;
+                Value = value;
+                Events = events;
+            }
+        }
+    }
+}

@@ -1,0 +1,172 @@
+// Stand-in for UnityEngine's Rigidbody (Unity can't be had here): only what the scripts call.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// A body moved each fixed step by Physics.Simulate: forces added since the last step change its
+    /// velocity, drag damps it, and its object moves by velocity times the step. No gravity and no
+    /// collision response. A kinematic body is not moved and keeps no velocity.
+    /// </summary>
+    public class Rigidbody : Component
+    {
+        // Spin is capped at this many radians per second, as Unity's default maxAngularVelocity.
+        private const float MaxAngularSpeed = 7f;
+
+        private bool kinematic;
+        private Vector3 linearVelocity;
+        private Vector3 spin;
+        private Vector3 pendingAcceleration;
+        private Vector3 pendingVelocityChange;
+        private Vector3 pendingAngularAcceleration;
+        private Vector3 pendingAngularVelocityChange;
+
+        public float mass { get; set; } = 1f;
+
+        /// <summary>Linear damping: each step the velocity is divided by (1 + drag * step).</summary>
+        public float drag { get; set; }
+
+        /// <summary>Angular damping, as drag for the spin.</summary>
+        public float angularDrag { get; set; } = 0.05f;
+
+        public RigidbodyConstraints constraints { get; set; }
+
+        public bool isKinematic
+        {
+            get => kinematic;
+            set
+            {
+                kinematic = value;
+                if (value)
+                {
+                    linearVelocity = Vector3.zero;
+                    spin = Vector3.zero;
+                    ClearPending();
+                }
+            }
+        }
+
+        public Vector3 velocity
+        {
+            get => linearVelocity;
+            set => linearVelocity = value;
+        }
+
+        /// <summary>Spin in radians per second about each world axis.</summary>
+        public Vector3 angularVelocity
+        {
+            get => spin;
+            set => spin = value;
+        }
+
+        /// <summary>Taken at the next physics step; ignored by a kinematic body.</summary>
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (kinematic)
+            {
+                return;
+            }
+            switch (mode)
+            {
+                case ForceMode.Force:
+                    pendingAcceleration += force / SafeMass;
+                    break;
+                case ForceMode.Acceleration:
+                    pendingAcceleration += force;
+                    break;
+                case ForceMode.Impulse:
+                    pendingVelocityChange += force / SafeMass;
+                    break;
+                case ForceMode.VelocityChange:
+                    pendingVelocityChange += force;
+                    break;
+            }
+        }
+
+        /// <summary>As AddForce, for the spin; the mass stands in for the inertia on every axis.</summary>
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            if (kinematic)
+            {
+                return;
+            }
+            switch (mode)
+            {
+                case ForceMode.Force:
+                    pendingAngularAcceleration += torque / SafeMass;
+                    break;
+                case ForceMode.Acceleration:
+                    pendingAngularAcceleration += torque;
+                    break;
+                case ForceMode.Impulse:
+                    pendingAngularVelocityChange += torque / SafeMass;
+                    break;
+                case ForceMode.VelocityChange:
+                    pendingAngularVelocityChange += torque;
+                    break;
+            }
+        }
+
+        private float SafeMass => mass > 0f ? mass : 1f;
+
+        /// <summary>One fixed step: called by Physics.Simulate for each body on an active object.</summary>
+        internal void Step(float dt)
+        {
+            if (kinematic)
+            {
+                ClearPending();
+                return;
+            }
+
+            linearVelocity += pendingAcceleration * dt + pendingVelocityChange;
+            linearVelocity /= 1f + Math.Max(drag, 0f) * dt;
+            linearVelocity = FreezeAxes(linearVelocity, RigidbodyConstraints.FreezePositionX,
+                RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ);
+
+            spin += pendingAngularAcceleration * dt + pendingAngularVelocityChange;
+            spin /= 1f + Math.Max(angularDrag, 0f) * dt;
+            spin = FreezeAxes(spin, RigidbodyConstraints.FreezeRotationX,
+                RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ);
+            if (spin.magnitude > MaxAngularSpeed)
+            {
+                spin = spin.normalized * MaxAngularSpeed;
+            }
+            ClearPending();
+
+            if (linearVelocity != Vector3.zero)
+            {
+                transform.position += linearVelocity * dt;
+            }
+            float turn = spin.magnitude * dt * Mathf.Rad2Deg;
+            if (turn > 0f)
+            {
+                transform.rotation = Quaternion.AngleAxis(turn, spin) * transform.rotation;
+            }
+        }
+
+        private Vector3 FreezeAxes(Vector3 v, RigidbodyConstraints x, RigidbodyConstraints y, RigidbodyConstraints z)
+        {
+            if ((constraints & x) != 0)
+            {
+                v.x = 0f;
+            }
+            if ((constraints & y) != 0)
+            {
+                v.y = 0f;
+            }
+            if ((constraints & z) != 0)
+            {
+                v.z = 0f;
+            }
+            return v;
+        }
+
+        private void ClearPending()
+        {
+            pendingAcceleration = Vector3.zero;
+            pendingVelocityChange = Vector3.zero;
+            pendingAngularAcceleration = Vector3.zero;
+            pendingAngularVelocityChange = Vector3.zero;
+        }
+    }
+}
