@@ -49,7 +49,10 @@ public static class Commands
                 SetInput(arg, words[0] == "press");
                 break;
             case "axis":
-                Input.SetAxis(arg, Number(rest));
+                // The axis name may hold a space ("Mouse X"); the value is the last word.
+                string axis = arg + " " + rest;
+                int cut = axis.LastIndexOf(' ');
+                Input.SetAxis(axis.Substring(0, cut), Number(axis.Substring(cut + 1)));
                 break;
             case "mouse":
                 Input.mousePosition = new Vector3(Number(arg), Number(rest), 0);

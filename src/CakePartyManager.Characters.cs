@@ -65,9 +65,10 @@ public partial class CakePartyManager
 
     /// <summary>
     /// Puts an instance of ModelPrefab at ChildIndex among OldModel's siblings, with the old
-    /// model's active state, and destroys the old model.
+    /// model's active state, and destroys the old model. CakePartyManagerLocal swaps its players'
+    /// models with it too.
     /// </summary>
-    private GameObject ReplaceModel(GameObject OldModel, int ChildIndex, GameObject ModelPrefab)
+    public static GameObject ReplaceModel(GameObject OldModel, int ChildIndex, GameObject ModelPrefab)
     {
         GameObject NewModel = Instantiate(ModelPrefab, OldModel.transform.parent);
         NewModel.transform.SetSiblingIndex(ChildIndex);

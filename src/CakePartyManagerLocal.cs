@@ -256,27 +256,15 @@ public class CakePartyManagerLocal : MonoBehaviour
         GameObject OldChibi = Player.transform.GetChild(0).gameObject;
         GameObject OldPuffed = Player.transform.GetChild(1).gameObject;
 
-        ReplaceModel(OldChibi, 0, ChibiPrefabs[(int)Character]);
-        ReplaceModel(OldPuffed, 1, PuffedPrefabs[(int)Character]);
+        GameObject Chibi = CakePartyManager.ReplaceModel(OldChibi, 0, ChibiPrefabs[(int)Character]);
+        GameObject Puffed = CakePartyManager.ReplaceModel(OldPuffed, 1, PuffedPrefabs[(int)Character]);
+        Player.SetCharacterModels(Chibi, Puffed);
 
         if (Character == CakePartyManager.CharacterList.Applejack)
         {
             hatOfApplejack = Instantiate(ApplejackHat).GetComponent<HatOfApplejackLocal>();
             hatOfApplejack.SetToPlayerOwner(Player.transform);
         }
-    }
-
-    /// <summary>
-    /// Puts an instance of ModelPrefab at ChildIndex under OldModel's parent, with the old one's
-    /// active state, and destroys the old one.
-    /// </summary>
-    private void ReplaceModel(GameObject OldModel, int ChildIndex, GameObject ModelPrefab)
-    {
-        GameObject NewModel = Instantiate(ModelPrefab, OldModel.transform.parent);
-        NewModel.transform.SetSiblingIndex(ChildIndex);
-        NewModel.SetActive(OldModel.activeSelf);
-
-        Destroy(OldModel);
     }
 
     public void MuteMusic()

@@ -4,7 +4,7 @@ using UnityEngine;
 
 // El script ya no depende de Photon nii de sus RPC's, en su lugar se usan métodos propios y
 // se comunican usando el script CakePartyManagerLocal.
-public class PlayerCtrlLocal : MonoBehaviour
+public partial class PlayerCtrlLocal : MonoBehaviour
 {
     [SerializeField] private bool isFirstPlayer;
 

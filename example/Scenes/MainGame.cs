@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using TMPro;
 using Unity.Multiplayer.Samples.Utilities.ClientAuthority;
 using Unity.Netcode;
@@ -45,9 +44,9 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// When MainGame is started directly: makes the NetworkManager (UnityTransport, a "Player" name child) and, once
-    /// this empty load is over, starts the host and loads MainGame over the network as StartMenu's CreateLobbyBtn
-    /// does. True if it did.
+    /// When MainGame is started directly: makes the NetworkManager (UnityTransport, a "Player" name child) that, once
+    /// this empty load is over, hosts and loads MainGame over the network as StartMenu's CreateLobbyBtn does.
+    /// True if it did.
     /// </summary>
     private static bool StartHostIfAlone()
     {
@@ -57,18 +56,18 @@ public static partial class Scenes
         }
         GameObject go = Make("NetworkManager", null, null, typeof(NetworkManager), typeof(UnityTransport));
         Make("Player", go.transform);
-        HostAndLoad(go.GetComponent<NetworkManager>());
+        SceneManager.SceneLoaded += HostAndLoad;
         return true;
     }
 
     /// <summary>
-    /// Starts the host and loads MainGame over the network, in the frame loop after the current load.
+    /// Starts the host and loads MainGame over the network (once, after the empty load).
     /// </summary>
-    private static async void HostAndLoad(NetworkManager networkManager)
+    private static void HostAndLoad(string scene)
     {
-        await Task.Yield();
-        networkManager.StartHost();
-        networkManager.SceneManager.LoadScene("MainGame", LoadSceneMode.Single);
+        SceneManager.SceneLoaded -= HostAndLoad;
+        NetworkManager.Singleton.StartHost();
+        NetworkManager.Singleton.SceneManager.LoadScene("MainGame", LoadSceneMode.Single);
     }
 
     /// <summary>
@@ -179,8 +178,9 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The PrepareScreen: ReadyBtn, the selectors, the six character buttons (label, chosen mark; only the selected
-    /// one shown) and portraits, the six player rows (a Button; number, name, ready mark) and TimeToPlaySl.
+    /// The PrepareScreen: ReadyBtn, the selectors, the six character buttons (their own label, read while hidden;
+    /// child 1 the chosen mark; only the selected one shown) and portraits, the six player rows (a Button; number,
+    /// name, ready mark) and TimeToPlaySl.
     /// </summary>
     private static void MakePrepareScreen(UICtrl ui)
     {
@@ -197,7 +197,8 @@ public static partial class Scenes
         for (int i = 0; i < 6; i++)
         {
             Button button = MakeButton(CharacterNames[i] + "Btn", screen);
-            MakeText("Label", button.transform, "Выбрать");
+            button.gameObject.AddComponent<TextMeshProUGUI>().text = "Выбрать";
+            MakeIcon("Frame", button.transform);
             MakeIcon("ChosenMark", button.transform, false);
             button.gameObject.SetActive(i == 0);
             buttons.Add(button);

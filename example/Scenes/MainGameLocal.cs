@@ -9,8 +9,9 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     /// <summary>
-    /// Builds the MainGameLocal scene: level, bonuses, obstacles, player 1 with its camera, the player 2 prefab,
-    /// the UI and the CakePartyManagerLocal with its prefabs.
+    /// Builds the MainGameLocal scene: level, scene bonuses, local spawners, obstacles, player 1 with its camera, the
+    /// player 2 prefab (player, second camera and the SplitScreenAListener, whose Start needs both cameras), the UI
+    /// and the CakePartyManagerLocal with its prefabs.
     /// </summary>
     private static void MainGameLocal()
     {
@@ -134,9 +135,9 @@ public static partial class Scenes
 
     /// <summary>
     /// The PrepareScreen: the SettingsScreen (TimeToPlaySl, hidden until the manager shows it, with a caption and a
-    /// label; ResumeSettingsBtn) and the hidden PlayerNScreen (PlayerNTxt, the six portraits CharactersImg, each a
-    /// button with a highlight image); then PlayerNBtn with its label, outside both screens, as the UI reads its
-    /// label after hiding them.
+    /// label; ResumeSettingsBtn), the hidden PlayerNScreen (PlayerNTxt) and the six portraits CharactersImg (each a
+    /// button with a highlight image, outside PlayerNScreen as the reset reads them with it hidden); then PlayerNBtn
+    /// with its label, outside the PrepareScreen as the start reads its label with both hidden.
     /// </summary>
     private static void MakeLocalPrepareScreen(UICtrlLocal ui)
     {
@@ -155,15 +156,15 @@ public static partial class Scenes
         Transform players = Make("PlayerNScreen", screen).transform;
         Set(ui, "PlayerNScreen", players.gameObject);
         Set(ui, "PlayerNTxt", MakeText("PlayerNTxt", players, "Игрок 1"));
+        players.gameObject.SetActive(false);
         List<Image> portraits = new List<Image>();
         foreach (string character in CharacterNames)
         {
-            Button portrait = MakeButton(character + "Btn", players);
+            Button portrait = MakeButton(character + "Btn", screen);
             MakeIcon("Highlight", portrait.transform);
             portraits.Add(portrait.gameObject.AddComponent<Image>());
         }
         Set(ui, "CharactersImg", portraits);
-        players.gameObject.SetActive(false);
         Button next = MakeButton("PlayerNBtn", ui.transform);
         MakeText("Label", next.transform, "Продолжить");
         Set(ui, "PlayerNBtn", next);

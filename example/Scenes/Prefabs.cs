@@ -170,14 +170,14 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The pillow: a solid collider [0] (stops cupcakes, each counted once) around a smaller trigger [1] (players,
-    /// walls), child 0 with a MeshRenderer, particles, Deflate and BlowUp sounds.
+    /// The pillow: a solid collider [0] that stops cupcakes (each counted once) around a small trigger [1] that only
+    /// players and walls reach, child 0 with a MeshRenderer, particles, Deflate and BlowUp sounds.
     /// </summary>
     static GameObject MakePillow()
     {
         GameObject go = Make("Pillow", null, null, typeof(PillowBehaviour));
-        AddSphere(go, 1.5f, false);
-        AddSphere(go, 1.2f, true);
+        AddSphere(go, 2f, false);
+        AddSphere(go, 0.4f, true);
         MakeMesh("Model", go.transform);
         AddParticles(go.transform, 1);
         Set(go.GetComponent<PillowBehaviour>(), "Deflate", MakeSound("Deflate", go.transform));
@@ -280,13 +280,16 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The Applejack hat prefab (HatOfApplejack online, HatOfApplejackLocal local): Rigidbody, RigCollider (a
-    /// capsule, trigger while worn), a pickup trigger sphere, Picked, Hit and KnockDown sounds.
+    /// The Applejack hat prefab (HatOfApplejack online, HatOfApplejackLocal local): a Rigidbody that stops within a few units
+    /// and stays at its height once knocked off, RigCollider (a capsule, trigger while worn), a pickup trigger sphere,
+    /// Picked, Hit and KnockDown sounds.
     /// </summary>
     public static GameObject MakeHat(bool local)
     {
         GameObject go = MakeMesh("ApplejackHat", null, null, local ? typeof(HatOfApplejackLocal) : typeof(HatOfApplejack));
-        AddKinematic(go);
+        Rigidbody rig = AddKinematic(go);
+        rig.drag = 20;
+        rig.constraints = RigidbodyConstraints.FreezePositionY;
         CapsuleCollider rigCollider = go.AddComponent<CapsuleCollider>();
         rigCollider.radius = 0.5f;
         rigCollider.isTrigger = true;

@@ -24,14 +24,13 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// Camera, ground, the LobbyTest UI, the apple prefab and a NetworkManager whose player prefab carries the given
-    /// scripts (the first one a PlayerTest or PlayerTest2, given the apple and its HealtTxt) at height y.
+    /// Camera, ground, the LobbyTest UI, the apple prefab (trigger, kinematic until thrown) and a NetworkManager whose
+    /// player prefab (Rigidbody, solid sphere, HealtTxt child) carries the given scripts at height y; the first script,
+    /// PlayerTest or PlayerTest2, gets the apple and the HealtTxt.
     /// </summary>
     private static void BuildPrototype(float y, params Type[] playerScripts)
     {
-        GameObject camera = Make("Camera", null, "MainCamera", typeof(Camera));
-        camera.transform.position = new Vector3(0, 11, -12);
-        camera.transform.rotation = Quaternion.Euler(45, 0, 0);
+        Make("MainCamera", null, "MainCamera", typeof(Camera)).transform.position = new Vector3(0, 11, -12);
         MakeMesh("Ground").layer = 8;
 
         GameObject canvas = Make("Canvas", null, null, typeof(NetworkObject), typeof(LobbyTest));
@@ -52,7 +51,7 @@ public static partial class Scenes
         GameObject player = MakeMesh("Player", null, "Player", typeof(NetworkObject));
         player.transform.position = Vector3.up * y;
         Rigidbody rig = player.AddComponent<Rigidbody>();
-        rig.drag = 2;
+        rig.drag = 8;
         rig.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY;
         AddSphere(player, 0.5f, false);
         foreach (Type script in playerScripts)

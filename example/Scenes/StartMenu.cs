@@ -6,15 +6,18 @@ using UnityEngine;
 public static partial class Scenes
 {
     /// <summary>
-    /// The start menu (jobs 1-7): StartMenuUI with its buttons, fields, screens and errors, and the NetworkManager,
-    /// which stays across loads and so is built only when none is left.
+    /// The start menu (jobs 1-7): StartMenuUI with its buttons, fields, screens and errors, and a fresh NetworkManager,
+    /// which stays across loads: one left from before is destroyed (a Destroy from a click between frames is only
+    /// carried out after this load), so the menu always ends the frame with exactly one.
     /// </summary>
     private static void StartMenu()
     {
-        if (Object.FindObjectOfType<NetworkManager>() == null)
+        NetworkManager old = Object.FindObjectOfType<NetworkManager>();
+        if (old != null)
         {
-            Make("NetworkManager", null, null, typeof(NetworkManager), typeof(UnityTransport));
+            Object.Destroy(old.gameObject);
         }
+        Make("NetworkManager", null, null, typeof(NetworkManager), typeof(UnityTransport));
         GameObject canvas = Make("Canvas", null, null, typeof(NetworkObject), typeof(StartMenuUI));
         StartMenuUI ui = canvas.GetComponent<StartMenuUI>();
         Transform root = canvas.transform;

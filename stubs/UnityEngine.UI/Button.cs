@@ -22,7 +22,8 @@ namespace UnityEngine.UI
             {
                 return false;
             }
-            onClick.Invoke();
+            // As Unity's event system, a listener's exception is logged and the game goes on.
+            Engine.Guard(onClick.Invoke);
             return true;
         }
     }

@@ -25,6 +25,8 @@ namespace UnityEngine
         public static void Step()
         {
             InstallContext();
+            // What the host's input destroyed between frames goes first, at the end of that input's frame.
+            DestroyDue();
             SceneManager.LoadPending();
             for (int i = 0; i < behaviours.Count; i++)
             {
@@ -146,6 +148,12 @@ namespace UnityEngine
                     Messages.Send(b, message);
                 }
             }
+        }
+
+        /// <summary>Runs the action later in this frame (or the next), with the async continuations.</summary>
+        internal static void Post(Action action)
+        {
+            context.Post(_ => action(), null);
         }
 
         internal static void Guard(Action action)

@@ -103,21 +103,22 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
-        /// <summary>This object and its descendants, depth first; without includeInactive only active ones.</summary>
+        /// <summary>This object (always searched) and its descendants, depth first; without includeInactive an
+        /// inactive child and what lies under it are skipped.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            List<T> found = new List<T>();
+            List<T> found = new List<T>(GetComponents<T>());
             CollectInChildren(found, includeInactive);
             return found.ToArray();
         }
 
         private void CollectInChildren<T>(List<T> found, bool includeInactive)
         {
-            if (includeInactive || ActiveInTree)
+            foreach (Transform child in transform.children)
             {
-                found.AddRange(GetComponents<T>());
-                foreach (Transform child in transform.children)
+                if (includeInactive || child.gameObject.activeSelf)
                 {
+                    found.AddRange(child.gameObject.GetComponents<T>());
                     child.gameObject.CollectInChildren(found, includeInactive);
                 }
             }

@@ -5,8 +5,9 @@ namespace UnityEngine
 {
     // No clips are played. In their place the host binds a parameter's value to the animation events the
     // clip would send: BindEvents("isPuff", true, "PlaySoundBlowingUp") makes SetBool("isPuff", true),
-    // when it changes the value, send PlaySoundBlowingUp to this object (synchronously, in the order
-    // given), as long as the animator is enabled and its object active.
+    // when it changes the value, send PlaySoundBlowingUp to this object later in the frame, after the
+    // caller has returned, as a clip would (in the order given), as long as the animator is enabled and
+    // its object active.
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -35,7 +36,7 @@ namespace UnityEngine
                 {
                     foreach (string eventName in binding.Events)
                     {
-                        gameObject.SendMessage(eventName);
+                        Engine.Post(() => gameObject.SendMessage(eventName));
                     }
                 }
             }
