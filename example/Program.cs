@@ -17,10 +17,18 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            string output = Commands.Execute(line);
-            if (output.Length > 0)
+            try
             {
-                Console.WriteLine(output);
+                string output = Commands.Execute(line);
+                if (output.Length > 0)
+                {
+                    Console.WriteLine(output);
+                }
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is NullReferenceException)
+            {
+                // A mistyped command (an unknown object, key or number) is reported and the game goes on.
+                Console.WriteLine(e.Message);
             }
         }
     }

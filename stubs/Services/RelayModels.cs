@@ -38,25 +38,14 @@ namespace Unity.Services.Relay.Models
     }
 
     /// <summary>A joining client's place on the relay, with the connection data of the host it joins.</summary>
-    public class JoinAllocation
+    public class JoinAllocation : Allocation
     {
         internal JoinAllocation(Guid allocationId, byte[] key, byte[] connectionData, byte[] hostConnectionData, RelayServer relayServer)
+            : base(allocationId, key, connectionData, relayServer)
         {
-            AllocationId = allocationId;
-            Key = key;
-            ConnectionData = connectionData;
             HostConnectionData = hostConnectionData;
-            RelayServer = relayServer;
         }
 
-        public Guid AllocationId { get; }
-        public byte[] AllocationIdBytes
-        {
-            get { return AllocationId.ToByteArray(); }
-        }
-        public byte[] Key { get; }
-        public byte[] ConnectionData { get; }
         public byte[] HostConnectionData { get; }
-        public RelayServer RelayServer { get; }
     }
 }
