@@ -236,8 +236,6 @@ public partial class CakePartyManager : NetworkBehaviour
             DeleteHatOfApplejackClientRpc();
         }
 
-        UpdateInfoForClients();
-
         for (int i = 0; i < PlayersInGame.Count; i++)
         {
             PlayersReady[i] = false;
@@ -245,6 +243,8 @@ public partial class CakePartyManager : NetworkBehaviour
 
             PlayersPoints[i] = 0;
         }
+
+        UpdateInfoForClients();
 
         RemoveObstaclesClientRpc();
 

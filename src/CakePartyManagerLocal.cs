@@ -169,6 +169,7 @@ public class CakePartyManagerLocal : MonoBehaviour
         {
             PlayersPoints[i] = 0;
         }
+        UpdatePointsData();
 
         RemoveObstacles();
     }

@@ -702,7 +702,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
     {
         ChibiFull.SetActive(false);
         GetComponent<SphereCollider>().enabled = true;
-        ReducingSpeed = 1f;
+        ReducingSpeed = 0.25f;
         rig.isKinematic = false;
         anim.SetBool("isPuff", false);
         // While puffed, rotation is unfrozen so the ball can roll. Deflated freezes it again and

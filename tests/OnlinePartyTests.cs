@@ -1,0 +1,338 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using Unity.Netcode;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class OnlinePartyTests : SceneTest
+{
+    static CakePartyManager Manager => Object.FindObjectOfType<CakePartyManager>();
+
+    static UICtrl UI => Object.FindObjectOfType<UICtrl>();
+
+    static void Host(string commands = "")
+    {
+        Load("StartMenu");
+        Play("seed 1\ntype NameIF Bob\nclick NetBtn\nwait 1\nclick CreateLobbyBtn\nwait 1\n" + commands);
+    }
+
+    static string Text(string name)
+    {
+        GameObject go = Find(name);
+        return go.TryGetComponent(out Text text) ? text.text : go.GetComponent<TextMeshProUGUI>().text;
+    }
+
+    static string RowName(int id) => Find(id.ToString()).transform.GetChild(1).GetComponent<TextMeshProUGUI>().text;
+
+    static string CharacterText(int character) => Field<List<Button>>(UI, "CharactersBtns")[character].GetComponent<TextMeshProUGUI>().text;
+
+    static List<int> Characters => Field<List<int>>(Manager, "PlayersCharacters");
+
+    static List<NetworkObject> Players => Field<List<NetworkObject>>(Manager, "PlayersInGame");
+
+    static PlayerCtrl Me => Find("Player(Clone)").GetComponent<PlayerCtrl>();
+
+    static NetworkObject Peer(string name, int expectedId)
+    {
+        ulong client = ulong.Parse(Play("connect").Substring(7));
+        NetworkObject peer = NetworkManager.Singleton.ConnectedClients[client].PlayerObject;
+        Assert.Equal(expectedId, Manager.RegistNewPlayer(peer, name));
+        return peer;
+    }
+
+    static void GiveUI(NetworkObject peer)
+    {
+        GameObject ui = Object.Instantiate(UI.gameObject);
+        ui.SetActive(false);
+        Scenes.Set(peer.GetComponent<PlayerCtrl>(), "PlayerUI", ui.GetComponent<UICtrl>());
+    }
+
+    /// <summary>Job 8: the host's player registers, its row, slider and reset buttons show, Pinkie is given and taken.</summary>
+    [Fact]
+    public void HostJoinsThePartyWithTheFirstFreeCharacter()
+    {
+        Host();
+
+        Assert.Equal("Bob", RowName(0));
+        Assert.True(Shown("TimeToPlaySl"));
+        Assert.True(Field<Button>(UI, "ResetInGameBtn").gameObject.activeSelf);
+        Assert.Equal("Занято", Text("PinkieBtn"));
+        Assert.True(Shown("ChosenMark"));
+        Assert.Equal(0, Field<int>(Me, "PlayerID"));
+        Assert.True(Find("ReadyBtn").GetComponent<Button>().interactable);
+        Assert.Equal("client 1", Play("connect"));
+        Assert.Equal(2, Object.FindObjectsOfType<PlayerCtrl>().Length);
+    }
+
+    /// <summary>Job 9: choosing Twilight frees Pinkie and marks Twilight taken and chosen; the selectors wrap around.</summary>
+    [Fact]
+    public void CharacterButtonChangesTheChoice()
+    {
+        Host("click SelectRightBtn\nclick TwilightBtn");
+
+        Assert.Equal("Занято", Text("TwilightBtn"));
+        Assert.Equal("Выбрать", CharacterText(0));
+        Assert.True(Shown("ChosenMark"));
+        Assert.Equal(new List<int> { 1 }, Characters);
+        Play("click SelectLeftBtn\nclick SelectLeftBtn");
+        Assert.True(Shown("RainbowPortrait"));
+        Assert.False(Shown("TwilightPortrait"));
+    }
+
+    /// <summary>Job 10: the slider sets the round in minutes and its label.</summary>
+    [Fact]
+    public void TimeSliderSetsTheRoundLength()
+    {
+        Host("slide TimeToPlaySl 2");
+
+        Assert.Equal("2 минут", Text("Label"));
+        Assert.Equal(120, UI.GetTimeToPlay());
+    }
+
+    /// <summary>Job 11: ready starts the countdown, places the player and dresses it as Applejack with the hat.</summary>
+    [Fact]
+    public void ReadyStartsTheRoundAsApplejack()
+    {
+        Host("click SelectRightBtn\nclick SelectRightBtn\nclick SelectRightBtn\nclick ApplejackBtn\nclick ReadyBtn");
+
+        Assert.False(Shown("PrepareScreen"));
+        Assert.Equal("3", Text("CountDown"));
+        Assert.Equal(new Vector3(9, 0, 0), Me.transform.position);
+        Assert.True(Shown("ChibiApplejack(Clone)"));
+        Assert.True(Shown("ApplejackHat(Clone)"));
+
+        Play("wait 4");
+        Assert.Equal("Начали!", Text("CountDown"));
+        Assert.True(Field<AudioSource>(Me, "Music").isPlaying);
+        Assert.NotEqual(0, Find("TimersArrow").transform.eulerAngles.z);
+    }
+
+    /// <summary>Job 12: W pushes the player forward and the camera follows.</summary>
+    [Fact]
+    public void WMovesThePlayerAndTheCamera()
+    {
+        Host("click ReadyBtn\nwait 4");
+        Vector3 camera = Find("MainCamera").transform.position;
+
+        Play("press W\nwait 0.5");
+        Assert.False(Field<AudioSource>(Me, "Clop").mute);
+        Play("release W\nstep 2");
+
+        Assert.True(Field<AudioSource>(Me, "Clop").mute);
+        Assert.True(Me.transform.position.z > 0.5f);
+        Assert.True(Find("MainCamera").transform.position.z > camera.z);
+    }
+
+    /// <summary>Job 13: the left button throws a cupcake ahead, one fewer, with a 0.2 s cooldown.</summary>
+    [Fact]
+    public void LeftMouseThrowsACupcake()
+    {
+        Host("click ReadyBtn\nwait 4\nmouse 9 40\npress Mouse0\nrelease Mouse0");
+
+        Assert.Equal("29", Text("CupcakesTxt"));
+        Assert.True(Find("Cupcake0").transform.position.z > 2);
+
+        Play("press Mouse0\nrelease Mouse0");
+        Assert.Equal("29", Text("CupcakesTxt"));
+        Play("wait 0.3\npress Mouse0\nrelease Mouse0");
+        Assert.Equal("28", Text("CupcakesTxt"));
+    }
+
+    /// <summary>Job 19: at 0 "Конец!", then the end screen with the name, points and win mark; the player stops.</summary>
+    [Fact]
+    public void RoundEndShowsTheResults()
+    {
+        Host("click ReadyBtn\nwait 4\nmouse 9 40\npress Mouse0\nrelease Mouse0\nwait 59.5");
+
+        Assert.Equal("Конец!", Text("CountDown"));
+        Assert.False(Shown("EndScreen"));
+        Play("wait 1");
+        Assert.True(Shown("EndScreen"));
+        Assert.Equal("Bob", Text("PlayersNameTxt0"));
+        Assert.Equal("0", Text("PointsTxt0"));
+        Assert.True(Shown("WinsGO0"));
+        Assert.True(Shown("Pinkie"));
+        Assert.Equal("30", Text("CupcakesTxt"));
+        Play("press W\nwait 0.5\nrelease W");
+        Assert.Equal(new Vector3(9, 0, 0), Me.transform.position);
+    }
+
+    /// <summary>Job 20: ResetBtn at the end, or ResetInGameBtn mid-round (stopping the timer), brings back the prepare screen, clearing ready marks, points, the hat and obstacles.</summary>
+    [Fact]
+    public void ResetButtonsReturnToThePrepareScreen()
+    {
+        Host("click SelectRightBtn\nclick SelectRightBtn\nclick SelectRightBtn\nclick ApplejackBtn\nslide TimeToPlaySl 1\nclick ReadyBtn\nwait 4");
+        Manager.AddPointsToPlayer(0, 3);
+        Play("wait 60.5\nclick ResetBtn");
+
+        Assert.True(Shown("PrepareScreen"));
+        Assert.False(Shown("EndScreen"));
+        Assert.False(Shown("ReadyMark"));
+        Assert.False(Shown("ApplejackHat(Clone)"));
+        Assert.Equal(new List<int> { 0 }, Field<List<int>>(Manager, "PlayersPoints"));
+        Assert.Equal("0", Find("PlayersPointsTxt0").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+        Play("click ReadyBtn\nwait 5");
+        Object.FindObjectOfType<ObstacleManager>().SpawnObstacle(2, new Vector3(0, 0, 9), 0, 1, null);
+        Play("press Escape\nrelease Escape\nclick ResetInGameBtn\nwait 3");
+
+        Assert.True(Shown("PrepareScreen"));
+        Assert.False(Shown("PauseScreen"));
+        Assert.False(Shown("ApplejackHat(Clone)"));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Obstacle"));
+        Assert.Equal(0, Field<int>(Manager, "TimeLeft"));
+        Assert.False(Shown("EndScreen"));
+    }
+
+    /// <summary>Job 21: a client that leaves is removed from the party.</summary>
+    [Fact]
+    public void LeavingClientIsRemoved()
+    {
+        Host();
+        Peer("Ann", 1);
+        Assert.Equal("Ann", RowName(1));
+
+        Play("disconnect 1\nstep 2");
+
+        Assert.False(Shown("1"));
+        Assert.Single(Players);
+        Assert.False(NetworkManager.Singleton.ConnectedClients.ContainsKey(1));
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    /// <summary>Job 22: Escape toggles the pause menu, MuteMusicBtn mutes the music, ToMainMenuBtn returns to StartMenu.</summary>
+    [Fact]
+    public void PauseMenuMutesAndLeaves()
+    {
+        Host("press Escape\nrelease Escape");
+        Assert.True(Shown("PauseScreen"));
+        Play("press Escape\nrelease Escape");
+        Assert.False(Shown("PauseScreen"));
+
+        Play("press Escape\nrelease Escape\nclick MuteMusicBtn");
+        Assert.True(Field<AudioSource>(Me, "Music").mute);
+        Play("click MuteMusicBtn");
+        Assert.False(Field<AudioSource>(Me, "Music").mute);
+
+        Play("click ToMainMenuBtn\nstep");
+        Assert.True(Shown("NetBtn"));
+        Assert.False(NetworkManager.Singleton.IsListening);
+    }
+
+    /// <summary>Rule: a new player gets the smallest character no one holds, rescanning after each taken one.</summary>
+    [Fact]
+    public void NewPlayersGetTheFirstFreeCharacter()
+    {
+        Host("click SelectRightBtn\nclick SelectRightBtn\nclick FluttershyBtn");
+
+        Peer("Ann", 1);
+        Peer("Cid", 2);
+        Peer("Dot", 3);
+
+        Assert.Equal(new List<int> { 2, 0, 1, 3 }, Characters);
+        Assert.Equal(new[] { "Занято", "Занято", "Занято", "Занято", "Выбрать" }, new[] { 0, 1, 2, 3, 4 }.Select(CharacterText));
+    }
+
+    /// <summary>Rule: every player with the top score wins, ties included; the others do not.</summary>
+    [Fact]
+    public void TiedTopScoresAllWin()
+    {
+        Host("slide TimeToPlaySl 1");
+        NetworkObject ann = Peer("Ann", 1), cid = Peer("Cid", 2);
+        foreach (NetworkObject peer in new[] { ann, cid })
+        {
+            Scenes.Set(peer.GetComponent<PlayerCtrl>(), "CameraTransform", new GameObject("PeerCamera").transform);
+        }
+
+        Play("click ReadyBtn");
+        Manager.PlayerReadyServerRpc(1);
+        Manager.PlayerReadyServerRpc(2);
+        Play("wait 4");
+        Manager.AddPointsToPlayer(1, 2);
+        Manager.AddPointsToPlayer(2, 1);
+        Manager.AddPointsToPlayer(2, 1);
+        Play("wait 60.5");
+
+        Assert.Equal(new[] { "0", "2", "2" }, new[] { "PointsTxt0", "PointsTxt1", "PointsTxt2" }.Select(Text));
+        Assert.Equal("Cid", Text("PlayersNameTxt2"));
+        Assert.False(Shown("WinsGO0"));
+        Assert.True(Shown("WinsGO1"));
+        Assert.True(Shown("WinsGO2"));
+    }
+
+    /// <summary>Rule: a player registering mid-round is a spectator (ID 6, UI hidden) until a reset registers it.</summary>
+    [Fact]
+    public void MidRoundJoinerSpectatesUntilReset()
+    {
+        Host("click ReadyBtn");
+
+        NetworkObject ann = Peer("Ann", 6);
+
+        Assert.Single(Players);
+        Assert.False(Shown("StatusScreen"));
+        Assert.False(Shown("PrepareScreen"));
+
+        GiveUI(ann);
+        Play("press Escape\nrelease Escape\nclick ResetInGameBtn");
+
+        Assert.Equal(2, Players.Count);
+        Assert.Equal(1, Field<int>(ann.GetComponent<PlayerCtrl>(), "PlayerID"));
+        Assert.True(Shown("1"));
+        Assert.True(Shown("StatusScreen"));
+        Assert.Empty(Field<List<NetworkObject>>(Manager, "UnregistPlayers"));
+    }
+
+    /// <summary>Rule: a client registering twice is refused with -1, and that ID readies no one.</summary>
+    [Fact]
+    public void DuplicateRegistrationIsRefused()
+    {
+        Host();
+
+        Assert.Equal(-1, Manager.RegistNewPlayer(Me.NetworkObject, "Bob"));
+        Manager.PlayerReadyServerRpc(-1);
+
+        Assert.Single(Players);
+        Assert.False(Shown("1"));
+        Assert.True(Shown("PrepareScreen"));
+        Assert.False(Shown("ReadyMark"));
+    }
+
+    /// <summary>Rule: kicking a row disconnects that client, renumbers the later players and frees the character.</summary>
+    [Fact]
+    public void KickRenumbersAndFreesTheCharacter()
+    {
+        Host();
+        Peer("Ann", 1);
+        NetworkObject cid = Peer("Cid", 2);
+        GiveUI(cid);
+        Manager.PlayerReadyServerRpc(2);
+
+        Play("click 1\nstep 2");
+
+        Assert.Equal(new List<int> { 0, 2 }, Characters);
+        Assert.Equal(1, Field<int>(cid.GetComponent<PlayerCtrl>(), "PlayerID"));
+        Assert.Equal("Cid", RowName(1));
+        Assert.True(Find("1").transform.GetChild(2).gameObject.activeSelf);
+        Assert.False(Shown("2"));
+        Assert.Equal("Выбрать", CharacterText(1));
+        Assert.False(NetworkManager.Singleton.ConnectedClients.ContainsKey(1));
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    /// <summary>Rule: a character another player holds, or an unknown player ID, is refused.</summary>
+    [Fact]
+    public void CharacterHeldByAnotherIsRefused()
+    {
+        Host();
+        Peer("Ann", 1);
+
+        Manager.ChangePrepareCharacterServerRpc(1, CakePartyManager.CharacterList.Pinkie);
+        Manager.ChangePrepareCharacterServerRpc(7, CakePartyManager.CharacterList.Rarity);
+
+        Assert.Equal(new List<int> { 0, 1 }, Characters);
+        Assert.Equal("Занято", CharacterText(0));
+        Assert.Equal("Выбрать", CharacterText(4));
+    }
+}
