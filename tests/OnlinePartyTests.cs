@@ -186,7 +186,7 @@ public class OnlinePartyTests : SceneTest
         Assert.False(Shown("EndScreen"));
     }
 
-    /// <summary>Job 21: a client that leaves is removed from the party.</summary>
+    /// <summary>Job 21: a client that leaves is removed from the party; losing the host returns to StartMenu.</summary>
     [Fact]
     public void LeavingClientIsRemoved()
     {
@@ -200,6 +200,11 @@ public class OnlinePartyTests : SceneTest
         Assert.Single(Players);
         Assert.False(NetworkManager.Singleton.ConnectedClients.ContainsKey(1));
         Assert.Equal(0, Debug.ErrorCount);
+
+        Field<System.Action<ulong>>(Manager, "ClientDissconnectBehaviour").Invoke(0);
+        Play("step");
+        Assert.True(Shown("LocalBtn"));
+        Assert.False(NetworkManager.Singleton.IsListening);
     }
 
     /// <summary>Job 22: Escape toggles the pause menu, MuteMusicBtn mutes the music, ToMainMenuBtn returns to StartMenu.</summary>

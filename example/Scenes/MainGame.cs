@@ -170,7 +170,7 @@ public static partial class Scenes
         Set(ui, "PlayersPointsTxt", scoreTexts);
 
         MakePrepareScreen(ui);
-        MakePauseAndEndScreens(ui);
+        MakePauseAndEndScreens(ui, 6, false);
         foreach (string sound in new[] { "ButtonClick", "SliderSwipe", "Selected", "Winding", "EndWinding", "Ticking", "Ring" })
         {
             Set(ui, sound, MakeSound(sound, ui.transform));
@@ -226,16 +226,17 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The PauseScreen (ToMainMenuBtn, ResetInGameBtn, MuteMusicBtn) and the EndScreen (six result slots: character
-    /// icons, name, points, win mark; ResetBtn), both hidden.
+    /// The PauseScreen (ToMainMenuBtn, ResetInGameBtn, shown online by the UI itself, MuteMusicBtn) and the EndScreen
+    /// (a result slot a player: character icons, name, points, win mark; ResetBtn), both hidden; for UICtrl and
+    /// UICtrlLocal.
     /// </summary>
-    private static void MakePauseAndEndScreens(UICtrl ui)
+    private static void MakePauseAndEndScreens(MonoBehaviour ui, int slots, bool resetInGameShown)
     {
         Transform pause = Make("PauseScreen", ui.transform).transform;
         Set(ui, "PauseScreen", pause.gameObject);
         Set(ui, "ToMainMenuBtn", MakeButton("ToMainMenuBtn", pause));
         Button resetInGame = MakeButton("ResetInGameBtn", pause);
-        resetInGame.gameObject.SetActive(false);
+        resetInGame.gameObject.SetActive(resetInGameShown);
         Set(ui, "ResetInGameBtn", resetInGame);
         Set(ui, "MuteMusicBtn", MakeButton("MuteMusicBtn", pause));
         pause.gameObject.SetActive(false);
@@ -246,7 +247,7 @@ public static partial class Scenes
         List<TextMeshProUGUI> names = new List<TextMeshProUGUI>();
         List<TextMeshProUGUI> points = new List<TextMeshProUGUI>();
         List<GameObject> wins = new List<GameObject>();
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < slots; i++)
         {
             Transform slot = Make("EndSlot" + i, end).transform;
             icons.Add(MakeCharacterIcons("CharactersSlidersGO" + i, slot));

@@ -104,7 +104,7 @@ public static partial class Scenes
         Set(ui, "PlayersPointsTxt", scoreTexts);
 
         MakeLocalPrepareScreen(ui);
-        MakeLocalPauseAndEndScreens(ui);
+        MakePauseAndEndScreens(ui, 2, true);
         foreach (string sound in new[] { "ButtonClick", "SliderSwipe", "Selected", "Winding", "EndWinding", "Ticking", "Ring" })
         {
             Set(ui, sound, MakeSound(sound, ui.transform));
@@ -168,44 +168,5 @@ public static partial class Scenes
         Button next = MakeButton("PlayerNBtn", ui.transform);
         MakeText("Label", next.transform, "Продолжить");
         Set(ui, "PlayerNBtn", next);
-    }
-
-    /// <summary>
-    /// The PauseScreen (ToMainMenuBtn, ResetInGameBtn, MuteMusicBtn) and the EndScreen (two result slots: character
-    /// icons, name, points, win mark; ResetBtn, shown by the manager), both hidden.
-    /// </summary>
-    private static void MakeLocalPauseAndEndScreens(UICtrlLocal ui)
-    {
-        Transform pause = Make("PauseScreen", ui.transform).transform;
-        Set(ui, "PauseScreen", pause.gameObject);
-        foreach (string button in new[] { "ToMainMenuBtn", "ResetInGameBtn", "MuteMusicBtn" })
-        {
-            Set(ui, button, MakeButton(button, pause));
-        }
-        pause.gameObject.SetActive(false);
-
-        Transform end = Make("EndScreen", ui.transform).transform;
-        Set(ui, "EndScreen", end.gameObject);
-        List<GameObject> icons = new List<GameObject>();
-        List<TextMeshProUGUI> names = new List<TextMeshProUGUI>();
-        List<TextMeshProUGUI> points = new List<TextMeshProUGUI>();
-        List<GameObject> wins = new List<GameObject>();
-        for (int i = 0; i < 2; i++)
-        {
-            Transform slot = Make("EndSlot" + i, end).transform;
-            icons.Add(MakeCharacterIcons("CharactersSlidersGO" + i, slot));
-            names.Add(MakeText("PlayersNameTxt" + i, slot));
-            points.Add(MakeText("PointsTxt" + i, slot));
-            wins.Add(MakeIcon("WinsGO" + i, slot, false));
-            slot.gameObject.SetActive(false);
-        }
-        Set(ui, "CharactersSlidersGO", icons);
-        Set(ui, "PlayersNameTxt", names);
-        Set(ui, "PointsTxt", points);
-        Set(ui, "WinsGO", wins);
-        Button reset = MakeButton("ResetBtn", end);
-        reset.gameObject.SetActive(false);
-        Set(ui, "ResetBtn", reset);
-        end.gameObject.SetActive(false);
     }
 }

@@ -6,18 +6,15 @@ using UnityEngine;
 public static partial class Scenes
 {
     /// <summary>
-    /// The start menu (jobs 1-7): StartMenuUI with its buttons, fields, screens and errors, and a fresh NetworkManager,
-    /// which stays across loads: one left from before is destroyed (a Destroy from a click between frames is only
-    /// carried out after this load), so the menu always ends the frame with exactly one.
+    /// The start menu (jobs 1-7): StartMenuUI with its buttons, fields, screens and errors, and the NetworkManager,
+    /// which stays across loads, so it is made only when none is left.
     /// </summary>
     private static void StartMenu()
     {
-        NetworkManager old = Object.FindObjectOfType<NetworkManager>();
-        if (old != null)
+        if (Object.FindObjectOfType<NetworkManager>() == null)
         {
-            Object.Destroy(old.gameObject);
+            Make("NetworkManager", null, null, typeof(NetworkManager), typeof(UnityTransport));
         }
-        Make("NetworkManager", null, null, typeof(NetworkManager), typeof(UnityTransport));
         GameObject canvas = Make("Canvas", null, null, typeof(NetworkObject), typeof(StartMenuUI));
         StartMenuUI ui = canvas.GetComponent<StartMenuUI>();
         Transform root = canvas.transform;
