@@ -157,9 +157,21 @@ public static partial class Scenes
             bonusImages.Add(image);
         }
         Set(ui, "BonusesImg", bonusImages);
+        MakeScoreboardAndSounds(ui, status, 6);
+
+        MakePrepareScreen(ui);
+        MakePauseAndEndScreens(ui, 6, false);
+    }
+
+    /// <summary>
+    /// The scoreboard on the status screen (a slot a player: character icons, points) and the UI's sounds; for
+    /// UICtrl and UICtrlLocal.
+    /// </summary>
+    private static void MakeScoreboardAndSounds(MonoBehaviour ui, Transform status, int slots)
+    {
         List<GameObject> scoreIcons = new List<GameObject>();
         List<TextMeshProUGUI> scoreTexts = new List<TextMeshProUGUI>();
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < slots; i++)
         {
             Transform slot = Make("ScoreSlot" + i, status).transform;
             slot.gameObject.SetActive(false);
@@ -168,9 +180,6 @@ public static partial class Scenes
         }
         Set(ui, "CharactersInGameGO", scoreIcons);
         Set(ui, "PlayersPointsTxt", scoreTexts);
-
-        MakePrepareScreen(ui);
-        MakePauseAndEndScreens(ui, 6, false);
         foreach (string sound in new[] { "ButtonClick", "SliderSwipe", "Selected", "Winding", "EndWinding", "Ticking", "Ring" })
         {
             Set(ui, sound, MakeSound(sound, ui.transform));

@@ -91,24 +91,10 @@ public static partial class Scenes
         Set(ui, "PlayerPrefab", playerPrefab);
         Set(ui, "CountDown", MakeText("CountDown", status));
         Set(ui, "TimersArrow", Make("TimersArrow", Make("Clock", status).transform).transform);
-        List<GameObject> scoreIcons = new List<GameObject>();
-        List<TextMeshProUGUI> scoreTexts = new List<TextMeshProUGUI>();
-        for (int i = 0; i < 2; i++)
-        {
-            Transform slot = Make("ScoreSlot" + i, status).transform;
-            slot.gameObject.SetActive(false);
-            scoreIcons.Add(MakeCharacterIcons("CharactersInGameGO" + i, slot));
-            scoreTexts.Add(MakeText("PlayersPointsTxt" + i, slot, "0"));
-        }
-        Set(ui, "CharactersInGameGO", scoreIcons);
-        Set(ui, "PlayersPointsTxt", scoreTexts);
+        MakeScoreboardAndSounds(ui, status, 2);
 
         MakeLocalPrepareScreen(ui);
         MakePauseAndEndScreens(ui, 2, true);
-        foreach (string sound in new[] { "ButtonClick", "SliderSwipe", "Selected", "Winding", "EndWinding", "Ticking", "Ring" })
-        {
-            Set(ui, sound, MakeSound(sound, ui.transform));
-        }
     }
 
     /// <summary>
