@@ -25,7 +25,6 @@ namespace Unity.Netcode
     /// </summary>
     public class NetworkClient
     {
-        public ulong ClientId { get; internal set; }
         public NetworkObject PlayerObject { get; internal set; }
     }
 
@@ -313,7 +312,7 @@ namespace Unity.Netcode
 
         private void AddClient(ulong clientId)
         {
-            connectedClients[clientId] = new NetworkClient { ClientId = clientId };
+            connectedClients[clientId] = new NetworkClient();
             connectedClientsIds.Add(clientId);
         }
 

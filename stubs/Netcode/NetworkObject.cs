@@ -14,7 +14,6 @@ namespace Unity.Netcode
         /// The manager that spawned this object; IsSpawned asks its registry.
         /// </summary>
         private NetworkManager spawnManager;
-        private bool isPlayerObject;
         private bool isSceneObject;
 
         public ulong NetworkObjectId { get; private set; }
@@ -25,8 +24,6 @@ namespace Unity.Netcode
         public ulong OwnerClientId { get; private set; }
 
         public bool IsSpawned => spawnManager != null && spawnManager.IsRegistered(this);
-
-        public bool IsPlayerObject => IsSpawned && isPlayerObject;
 
         /// <summary>
         /// True in the process of the client that owns the spawned object.
@@ -85,7 +82,6 @@ namespace Unity.Netcode
 
             spawnManager = manager;
             OwnerClientId = ownerClientId;
-            isPlayerObject = playerObject;
             isSceneObject = sceneObject;
             NetworkObjectId = manager.Register(this, playerObject);
 

@@ -23,11 +23,6 @@ namespace Unity.Netcode
         }
 
         /// <summary>
-        /// The id of the referenced object; 0 for a default (empty) reference.
-        /// </summary>
-        public ulong NetworkObjectId => networkObjectId;
-
-        /// <summary>
         /// Finds the referenced object if it is still spawned.
         /// </summary>
         public bool TryGet(out NetworkObject networkObject)

@@ -1,6 +1,6 @@
 // Stand-in for Unity Netcode's NetworkVariable and its permissions (Netcode can't be had here).
-// This process is the only peer, so the value is simply held here; the permissions are kept for
-// reading but not enforced, since the host also runs the RPCs meant for the other clients.
+// This process is the only peer, so the value is simply held here; the permissions are taken but
+// neither kept nor enforced, since the host also runs the RPCs meant for the other clients.
 using System;
 using System.Collections.Generic;
 
@@ -8,8 +8,7 @@ namespace Unity.Netcode
 {
     public enum NetworkVariableReadPermission
     {
-        Everyone,
-        Owner
+        Everyone
     }
 
     public enum NetworkVariableWritePermission
@@ -32,12 +31,7 @@ namespace Unity.Netcode
             NetworkVariableWritePermission writePerm = NetworkVariableWritePermission.Server)
         {
             this.value = value;
-            ReadPerm = readPerm;
-            WritePerm = writePerm;
         }
-
-        public NetworkVariableReadPermission ReadPerm { get; }
-        public NetworkVariableWritePermission WritePerm { get; }
 
         public T Value
         {

@@ -9,9 +9,6 @@ namespace Unity.Netcode
     /// </summary>
     public interface IReaderWriter
     {
-        bool IsReader { get; }
-        bool IsWriter { get; }
-
         void SerializeValue<TValue>(ref TValue value);
     }
 
@@ -21,14 +18,6 @@ namespace Unity.Netcode
     public struct BufferSerializer<T> where T : IReaderWriter
     {
         private readonly T readerWriter;
-
-        public BufferSerializer(T readerWriter)
-        {
-            this.readerWriter = readerWriter;
-        }
-
-        public bool IsReader => readerWriter.IsReader;
-        public bool IsWriter => readerWriter.IsWriter;
 
         public void SerializeValue<TValue>(ref TValue value)
         {

@@ -51,11 +51,9 @@ namespace Unity.Services.Lobbies.Models
 
         public DataObject(VisibilityOptions visibility, string value)
         {
-            Visibility = visibility;
             Value = value;
         }
 
-        public VisibilityOptions Visibility { get; }
         public string Value { get; }
     }
 

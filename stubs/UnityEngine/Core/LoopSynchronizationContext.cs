@@ -10,10 +10,6 @@ namespace UnityEngine
 
         public override void Post(SendOrPostCallback d, object state) => queue.Enqueue((d, state));
 
-        public override void Send(SendOrPostCallback d, object state) => d(state);
-
-        public override SynchronizationContext CreateCopy() => this;
-
         /// <summary>Runs what was posted before this call; an exception (as thrown from an async void) is logged.</summary>
         internal void RunPending()
         {

@@ -28,7 +28,5 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Coroutine.Stop(this, c => c.methodName == methodName);
 
         public void StopCoroutine(Coroutine routine) => Coroutine.Stop(this, c => c == routine);
-
-        public void StopAllCoroutines() => Coroutine.Stop(this, c => true);
     }
 }

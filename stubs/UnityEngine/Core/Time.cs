@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public static float fixedDeltaTime => FixedStep;
 
-        public static float time => (float)Now;
-
         /// <summary>Game time: there is no wall clock in the stand-in loop.</summary>
         public static float realtimeSinceStartup => (float)Now;
     }

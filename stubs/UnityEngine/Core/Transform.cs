@@ -40,8 +40,6 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public Vector3 forward => rotation * Vector3.forward;
-
         public Transform parent
         {
             get => parentTransform;
@@ -83,8 +81,6 @@ namespace UnityEngine
             parentTransform = parent;
             parent?.children.Add(this);
         }
-
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {

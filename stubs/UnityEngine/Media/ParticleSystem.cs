@@ -1,23 +1,10 @@
-// Stand-in for UnityEngine's ParticleSystem (Unity can't be had here): no particles, only whether it plays.
+// Stand-in for UnityEngine's ParticleSystem (Unity can't be had here): no particles, so Play does nothing.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        private bool playing;
-
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
-
         public void Play()
         {
-            playing = true;
-        }
-
-        public void Stop()
-        {
-            playing = false;
         }
     }
 }

@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine's LayerMask (Unity can't be had here): only what the scripts call, plus the host's AddLayer hook.
+// Stand-in for UnityEngine's LayerMask (Unity can't be had here): only what the scripts call.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>A set of layers as bits (bit n = layer n). Known layers: 0 "Default", 8 "Environment".</summary>
+    /// <summary>Layer names and masks as bits (bit n = layer n). Known layers: 0 "Default", 8 "Environment".</summary>
     public struct LayerMask
     {
         private static readonly Dictionary<string, int> Layers = new Dictionary<string, int>
@@ -11,20 +11,6 @@ namespace UnityEngine
             { "Default", 0 },
             { "Environment", 8 }
         };
-
-        private int mask;
-
-        public int value
-        {
-            get => mask;
-            set => mask = value;
-        }
-
-        /// <summary>Host hook: names another layer (index 0 to 31).</summary>
-        public static void AddLayer(string name, int index)
-        {
-            Layers[name] = index;
-        }
 
         /// <summary>The layer's index, or -1 for an unknown name.</summary>
         public static int NameToLayer(string layerName)
@@ -45,18 +31,6 @@ namespace UnityEngine
                 }
             }
             return result;
-        }
-
-        public static implicit operator int(LayerMask layerMask)
-        {
-            return layerMask.mask;
-        }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask layerMask = new LayerMask();
-            layerMask.mask = intVal;
-            return layerMask;
         }
     }
 }

@@ -63,7 +63,6 @@ namespace UnityEngine
                 {
                     collider = collider,
                     point = point,
-                    normal = radius > 0f ? (point - center) / radius : -unit,
                     distance = t
                 };
                 found = true;

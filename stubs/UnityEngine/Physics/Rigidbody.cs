@@ -52,13 +52,6 @@ namespace UnityEngine
             set => linearVelocity = value;
         }
 
-        /// <summary>Spin in radians per second about each world axis.</summary>
-        public Vector3 angularVelocity
-        {
-            get => spin;
-            set => spin = value;
-        }
-
         /// <summary>Taken at the next physics step; ignored by a kinematic body.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {

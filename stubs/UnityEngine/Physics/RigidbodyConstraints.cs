@@ -13,8 +13,6 @@ namespace UnityEngine
         FreezeRotationX = 1 << 4,
         FreezeRotationY = 1 << 5,
         FreezeRotationZ = 1 << 6,
-        FreezePosition = FreezePositionX | FreezePositionY | FreezePositionZ,
-        FreezeRotation = FreezeRotationX | FreezeRotationY | FreezeRotationZ,
-        FreezeAll = FreezePosition | FreezeRotation
+        FreezeRotation = FreezeRotationX | FreezeRotationY | FreezeRotationZ
     }
 }
