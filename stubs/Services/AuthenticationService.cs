@@ -27,10 +27,10 @@ namespace Unity.Services.Authentication
         {
         }
 
-        /// <summary>Read by the lobby service and by the host; not called by the scripts.</summary>
+        /// <summary>Read by the lobby service; not called by the scripts.</summary>
         public bool IsSignedIn { get; private set; }
 
-        /// <summary>The signed-in player's id, or null; read by the lobby service and by the host.</summary>
+        /// <summary>The signed-in player's id, or null; read by the lobby service and the tests.</summary>
         public string PlayerId
         {
             get { return IsSignedIn ? playerByProfile[profile] : null; }

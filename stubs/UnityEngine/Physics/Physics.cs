@@ -14,7 +14,7 @@ namespace UnityEngine
         /// <summary>Every layer.</summary>
         public const int DefaultRaycastLayers = ~0;
 
-        // Pairs that overlapped at the last step, each kept once in the order first found.
+        // Pairs that overlapped at the last step, each kept once, as first found.
         private static readonly HashSet<(Collider, Collider)> Touching = new HashSet<(Collider, Collider)>();
 
         /// <summary>
