@@ -78,6 +78,17 @@ public static partial class Scenes
     private static GameObject MakePlayer(GameObject cupcake)
     {
         GameObject player = Make("Player", null, "Player", typeof(NetworkObject), typeof(ClientNetworkTransform), typeof(PlayerCtrl));
+        FitPlayer(player, player.GetComponent<PlayerCtrl>(), cupcake, MakeThrownItems(), "Music");
+        return Asset(player);
+    }
+
+    /// <summary>
+    /// What both kinds of player carry: Rigidbody, the puffed sphere (a disabled trigger) and the capsule, an Animator
+    /// with the clips' events, child 0 the chibi and child 1 the puffed model, the cupcake, the thrown items and the
+    /// sounds (the shared ones and the given one).
+    /// </summary>
+    private static void FitPlayer(GameObject player, MonoBehaviour ctrl, GameObject cupcake, List<GameObject> thrownItems, string sound)
+    {
         Rigidbody rig = AddKinematic(player);
         rig.drag = 5;
         rig.constraints = RigidbodyConstraints.FreezeRotation;
@@ -85,18 +96,16 @@ public static partial class Scenes
         player.AddComponent<CapsuleCollider>().radius = 1;
         BindPlayerAnimator(player.AddComponent<Animator>());
 
-        PlayerCtrl ctrl = player.GetComponent<PlayerCtrl>();
         Set(ctrl, "ChibiFull", MakeModel("Chibi", player.transform));
         GameObject puffed = MakeModel("Puffed", player.transform);
         puffed.SetActive(false);
         Set(ctrl, "PuffedFull", puffed);
         Set(ctrl, "Cupcake", cupcake);
-        Set(ctrl, "Bonuses", MakeThrownItems());
-        foreach (string sound in new[] { "Clop", "Roll", "Slide", "Throw", "ItemPicked", "PanPicked", "BlowingUp", "DeflateDown", "Hited", "Flatten", "Music" })
+        Set(ctrl, "Bonuses", thrownItems);
+        foreach (string name in new[] { "Clop", "Roll", "Slide", "Throw", "ItemPicked", "PanPicked", "BlowingUp", "DeflateDown", "Hited", "Flatten", sound })
         {
-            Set(ctrl, sound, MakeSound(sound, player.transform));
+            Set(ctrl, name, MakeSound(name, player.transform));
         }
-        return Asset(player);
     }
 
     /// <summary>

@@ -56,25 +56,9 @@ public static partial class Scenes
     private static void MakeLocalPlayer(string name, bool first, GameObject cupcake, List<GameObject> thrownItems, Transform parent)
     {
         GameObject player = Make(name, parent, "Player", typeof(PlayerCtrlLocal));
-        Rigidbody rig = AddKinematic(player);
-        rig.drag = 5;
-        rig.constraints = RigidbodyConstraints.FreezeRotation;
-        AddSphere(player, 1.5f, true).enabled = false;
-        player.AddComponent<CapsuleCollider>().radius = 1;
-        BindPlayerAnimator(player.AddComponent<Animator>());
-
         PlayerCtrlLocal ctrl = player.GetComponent<PlayerCtrlLocal>();
         Set(ctrl, "isFirstPlayer", first);
-        Set(ctrl, "ChibiFull", MakeModel("Chibi", player.transform));
-        GameObject puffed = MakeModel("Puffed", player.transform);
-        puffed.SetActive(false);
-        Set(ctrl, "PuffedFull", puffed);
-        Set(ctrl, "Cupcake", cupcake);
-        Set(ctrl, "Bonuses", thrownItems);
-        foreach (string sound in new[] { "Clop", "Roll", "Slide", "Throw", "ItemPicked", "PanPicked", "BlowingUp", "DeflateDown", "Hited", "Desaturate", "Flatten" })
-        {
-            Set(ctrl, sound, MakeSound(sound, player.transform));
-        }
+        FitPlayer(player, ctrl, cupcake, thrownItems, "Desaturate");
     }
 
     /// <summary>

@@ -11,41 +11,13 @@ namespace Unity.Netcode
 
         public NetworkObject NetworkObject => gameObject.GetComponentInParent<NetworkObject>();
 
-        public bool IsServer
-        {
-            get
-            {
-                NetworkManager manager = NetworkManager;
-                return manager != null && manager.IsServer;
-            }
-        }
+        public bool IsServer => NetworkManager != null && NetworkManager.IsServer;
 
-        public bool IsClient
-        {
-            get
-            {
-                NetworkManager manager = NetworkManager;
-                return manager != null && manager.IsClient;
-            }
-        }
+        public bool IsClient => NetworkManager != null && NetworkManager.IsClient;
 
-        public bool IsHost
-        {
-            get
-            {
-                NetworkManager manager = NetworkManager;
-                return manager != null && manager.IsHost;
-            }
-        }
+        public bool IsHost => NetworkManager != null && NetworkManager.IsHost;
 
-        public bool IsOwner
-        {
-            get
-            {
-                NetworkObject networkObject = NetworkObject;
-                return networkObject != null && networkObject.IsOwner;
-            }
-        }
+        public bool IsOwner => NetworkObject != null && NetworkObject.IsOwner;
 
         public ulong OwnerClientId
         {
