@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using TMPro;
 using Unity.Netcode;
@@ -72,6 +73,13 @@ public static class Commands
             case "disconnect":
                 NetworkManager.Singleton.DisconnectClient(ulong.Parse(arg));
                 break;
+            case "rpc":
+                string refused = Request(ulong.Parse(arg), rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                if (refused != null)
+                {
+                    return refused;
+                }
+                break;
             case "seed":
                 UnityEngine.Random.InitState(int.Parse(arg));
                 return "";
@@ -104,6 +112,77 @@ public static class Commands
     private static float Number(string text)
     {
         return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Delivers a remote client's ServerRpc to the host, as that client's own scripts would send it: the method of
+    /// that name whose parameters take the words, on the client's player object, else on the scene's NetworkBehaviour
+    /// that has it. Returns why Netcode would refuse it (the object isn't the client's own), else null.
+    /// </summary>
+    private static string Request(ulong client, string[] words)
+    {
+        if (words.Length == 0 || !NetworkManager.Singleton.ConnectedClients.TryGetValue(client, out NetworkClient connected) || client == NetworkManager.ServerClientId)
+        {
+            throw new ArgumentException("rpc takes a connected remote client and a ServerRpc");
+        }
+
+        NetworkObject player = connected.PlayerObject;
+        foreach (NetworkBehaviour receiver in player.GetComponents<NetworkBehaviour>().Concat(UnityEngine.Object.FindObjectsOfType<NetworkBehaviour>()))
+        {
+            foreach (MethodInfo method in receiver.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                ServerRpcAttribute rpc = method.GetCustomAttribute<ServerRpcAttribute>();
+                object[] values = rpc != null && method.Name == words[0] ? Arguments(method.GetParameters(), words, player) : null;
+                if (values == null)
+                {
+                    continue;
+                }
+                if (rpc.RequireOwnership && receiver.OwnerClientId != client)
+                {
+                    return "only the owner may call " + method.Name;
+                }
+                method.Invoke(receiver, BindingFlags.DoNotWrapExceptions, null, values, null);
+                return null;
+            }
+        }
+        throw new ArgumentException("no ServerRpc " + words[0] + " takes those arguments");
+    }
+
+    /// <summary>
+    /// The words after the method's name as its parameters (numbers, text, true/false, enum names, vectors as x,y,z,
+    /// and "me" for the client's own player object); defaults fill the rest. Null if they don't fit.
+    /// </summary>
+    private static object[] Arguments(ParameterInfo[] parameters, string[] words, NetworkObject player)
+    {
+        if (words.Length - 1 > parameters.Length)
+        {
+            return null;
+        }
+
+        object[] values = new object[parameters.Length];
+        for (int i = 0; i < parameters.Length; i++)
+        {
+            Type type = parameters[i].ParameterType;
+            string word = i + 1 < words.Length ? words[i + 1] : null;
+            string[] xyz = word?.Split(',');
+            values[i] = word == null ? (parameters[i].HasDefaultValue ? Type.Missing : null)
+                : type == typeof(NetworkObjectReference) ? (word == "me" ? (object)new NetworkObjectReference(player) : null)
+                : type == typeof(string) ? word
+                : type == typeof(bool) ? (bool.TryParse(word, out bool flag) ? flag : null)
+                : type.IsEnum ? (Enum.TryParse(type, word, out object choice) ? choice : null)
+                : type == typeof(Vector3) ? (xyz.Length == 3 && xyz.All(IsNumber) ? new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])) : null)
+                : type.IsPrimitive && IsNumber(word) ? Convert.ChangeType(Number(word), type) : null;
+            if (values[i] == null)
+            {
+                return null;
+            }
+        }
+        return values;
+    }
+
+    private static bool IsNumber(string text)
+    {
+        return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
     }
 
     private static void SetInput(string key, bool down)

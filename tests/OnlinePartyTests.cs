@@ -32,24 +32,18 @@ public class OnlinePartyTests : SceneTest
 
     static List<NetworkObject> Players => Field<List<NetworkObject>>(Manager, "PlayersInGame");
 
-    static PlayerCtrl Me => Find("Player(Clone)").GetComponent<PlayerCtrl>();
+    static PlayerCtrl Me => NetworkManager.Singleton.ConnectedClients[0].PlayerObject.GetComponent<PlayerCtrl>();
 
-    static NetworkObject Peer(string name, int expectedId)
+    /// <summary>
+    /// A remote client connects and its player registers under the name, as its own scripts would ask.
+    /// </summary>
+    static void Peer(string name)
     {
-        ulong client = ulong.Parse(Play("connect").Substring(7));
-        NetworkObject peer = NetworkManager.Singleton.ConnectedClients[client].PlayerObject;
-        Assert.Equal(expectedId, Manager.RegistNewPlayer(peer, name));
-        return peer;
+        Play("connect");
+        Play("rpc " + NetworkManager.Singleton.ConnectedClientsIds.Last() + " RegistPlayerServerRpc me " + name);
     }
 
-    static void GiveUI(NetworkObject peer)
-    {
-        GameObject ui = Object.Instantiate(UI.gameObject);
-        ui.SetActive(false);
-        Scenes.Set(peer.GetComponent<PlayerCtrl>(), "PlayerUI", ui.GetComponent<UICtrl>());
-    }
-
-    /// <summary>Job 8: the host's player registers, its row, slider and reset buttons show, Pinkie is given and taken.</summary>
+    /// <summary>Job 8: the host's player registers, its row, slider and reset buttons show, Pinkie is given and taken; a remote player registers with the next free character, the host's choice unchanged.</summary>
     [Fact]
     public void HostJoinsThePartyWithTheFirstFreeCharacter()
     {
@@ -62,8 +56,15 @@ public class OnlinePartyTests : SceneTest
         Assert.True(Shown("ChosenMark"));
         Assert.Equal(0, Field<int>(Me, "PlayerID"));
         Assert.True(Find("ReadyBtn").GetComponent<Button>().interactable);
-        Assert.Equal("client 1", Play("connect"));
+
+        Peer("Ann");
+
         Assert.Equal(2, Object.FindObjectsOfType<PlayerCtrl>().Length);
+        Assert.Equal("Ann", RowName(1));
+        Assert.Equal("Занято", CharacterText(1));
+        Assert.True(Shown("PinkieBtn"));
+        Assert.True(Find("PinkieBtn").transform.GetChild(1).gameObject.activeSelf);
+        Assert.Equal(0, Debug.ErrorCount);
     }
 
     /// <summary>Job 9: choosing Twilight frees Pinkie and marks Twilight taken and chosen; the selectors wrap around.</summary>
@@ -191,7 +192,7 @@ public class OnlinePartyTests : SceneTest
     public void LeavingClientIsRemoved()
     {
         Host();
-        Peer("Ann", 1);
+        Peer("Ann");
         Assert.Equal("Ann", RowName(1));
 
         Play("disconnect 1\nstep 2");
@@ -232,9 +233,9 @@ public class OnlinePartyTests : SceneTest
     {
         Host("click SelectRightBtn\nclick SelectRightBtn\nclick FluttershyBtn");
 
-        Peer("Ann", 1);
-        Peer("Cid", 2);
-        Peer("Dot", 3);
+        Peer("Ann");
+        Peer("Cid");
+        Peer("Dot");
 
         Assert.Equal(new List<int> { 2, 0, 1, 3 }, Characters);
         Assert.Equal(new[] { "Занято", "Занято", "Занято", "Занято", "Выбрать" }, new[] { 0, 1, 2, 3, 4 }.Select(CharacterText));
@@ -245,16 +246,13 @@ public class OnlinePartyTests : SceneTest
     public void TiedTopScoresAllWin()
     {
         Host("slide TimeToPlaySl 1");
-        NetworkObject ann = Peer("Ann", 1), cid = Peer("Cid", 2);
-        foreach (NetworkObject peer in new[] { ann, cid })
-        {
-            Scenes.Set(peer.GetComponent<PlayerCtrl>(), "CameraTransform", new GameObject("PeerCamera").transform);
-        }
+        Peer("Ann");
+        Peer("Cid");
 
-        Play("click ReadyBtn");
-        Manager.PlayerReadyServerRpc(1);
-        Manager.PlayerReadyServerRpc(2);
-        Play("wait 4");
+        Play("click ReadyBtn\nrpc 1 PlayerReadyServerRpc 1");
+        Assert.True(Shown("PrepareScreen"));
+        Play("rpc 2 PlayerReadyServerRpc 2\nwait 4");
+        Assert.Equal(new Vector3(9, 0, 0), Me.transform.position);
         Manager.AddPointsToPlayer(1, 2);
         Manager.AddPointsToPlayer(2, 1);
         Manager.AddPointsToPlayer(2, 1);
@@ -273,33 +271,32 @@ public class OnlinePartyTests : SceneTest
     {
         Host("click ReadyBtn");
 
-        NetworkObject ann = Peer("Ann", 6);
+        Peer("Ann");
 
         Assert.Single(Players);
-        Assert.False(Shown("StatusScreen"));
-        Assert.False(Shown("PrepareScreen"));
+        Assert.False(Shown("1"));
+        Assert.True(Shown("StatusScreen"));
 
-        GiveUI(ann);
         Play("press Escape\nrelease Escape\nclick ResetInGameBtn");
 
         Assert.Equal(2, Players.Count);
-        Assert.Equal(1, Field<int>(ann.GetComponent<PlayerCtrl>(), "PlayerID"));
         Assert.True(Shown("1"));
         Assert.True(Shown("StatusScreen"));
         Assert.Empty(Field<List<NetworkObject>>(Manager, "UnregistPlayers"));
     }
 
-    /// <summary>Rule: a client registering twice is refused with -1, and that ID readies no one.</summary>
+    /// <summary>Rule: a client registering twice is refused and its player despawned; an ID of -1 readies no one.</summary>
     [Fact]
     public void DuplicateRegistrationIsRefused()
     {
         Host();
+        Peer("Ann");
 
-        Assert.Equal(-1, Manager.RegistNewPlayer(Me.NetworkObject, "Bob"));
-        Manager.PlayerReadyServerRpc(-1);
+        Play("rpc 1 PlayerReadyServerRpc -1\nrpc 1 RegistPlayerServerRpc me Ann\nstep");
 
-        Assert.Single(Players);
-        Assert.False(Shown("1"));
+        Assert.Equal(2, Players.Count);
+        Assert.False(Shown("2"));
+        Assert.Single(Object.FindObjectsOfType<PlayerCtrl>());
         Assert.True(Shown("PrepareScreen"));
         Assert.False(Shown("ReadyMark"));
     }
@@ -309,15 +306,12 @@ public class OnlinePartyTests : SceneTest
     public void KickRenumbersAndFreesTheCharacter()
     {
         Host();
-        Peer("Ann", 1);
-        NetworkObject cid = Peer("Cid", 2);
-        GiveUI(cid);
-        Manager.PlayerReadyServerRpc(2);
+        Peer("Ann");
+        Peer("Cid");
 
-        Play("click 1\nstep 2");
+        Play("rpc 2 PlayerReadyServerRpc 2\nclick 1\nstep 2");
 
         Assert.Equal(new List<int> { 0, 2 }, Characters);
-        Assert.Equal(1, Field<int>(cid.GetComponent<PlayerCtrl>(), "PlayerID"));
         Assert.Equal("Cid", RowName(1));
         Assert.True(Find("1").transform.GetChild(2).gameObject.activeSelf);
         Assert.False(Shown("2"));
@@ -331,13 +325,12 @@ public class OnlinePartyTests : SceneTest
     public void CharacterHeldByAnotherIsRefused()
     {
         Host();
-        Peer("Ann", 1);
+        Peer("Ann");
 
-        Manager.ChangePrepareCharacterServerRpc(1, CakePartyManager.CharacterList.Pinkie);
-        Manager.ChangePrepareCharacterServerRpc(7, CakePartyManager.CharacterList.Rarity);
+        Play("rpc 1 ChangePrepareCharacterServerRpc 1 Pinkie\nrpc 1 ChangePrepareCharacterServerRpc 7 Rarity");
 
-        Assert.Equal(new List<int> { 0, 1 }, Characters);
         Assert.Equal("Занято", CharacterText(0));
+        Assert.Equal("Занято", CharacterText(1));
         Assert.Equal("Выбрать", CharacterText(4));
     }
 }

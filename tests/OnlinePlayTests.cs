@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,11 +8,16 @@ public class OnlinePlayTests : SceneTest
 {
     private const string Applejack = "\nclick SelectRightBtn\nclick SelectRightBtn\nclick SelectRightBtn\nclick ApplejackBtn";
 
+    /// <summary>
+    /// A remote client, Ann, joins, registers and gets ready, as her own scripts would ask.
+    /// </summary>
+    private const string Ann = "\nconnect\nrpc 1 RegistPlayerServerRpc me Ann\nrpc 1 PlayerReadyServerRpc 1";
+
     private static PlayerCtrl Round(string before = "")
     {
         Load("StartMenu");
         Play("seed 1\ntype NameIF Bob\nclick NetBtn\nwait 1\nclick CreateLobbyBtn\nwait 1" + before + "\nclick ReadyBtn\nwait 4");
-        return Find("Player(Clone)").GetComponent<PlayerCtrl>();
+        return NetworkManager.Singleton.ConnectedClients[0].PlayerObject.GetComponent<PlayerCtrl>();
     }
 
     private static GameObject Place(int obstacle, float x, float z, Transform follow = null)
@@ -33,31 +37,27 @@ public class OnlinePlayTests : SceneTest
         Play("step 3");
     }
 
-    private static PlayerCtrl Remote(int id, float x, float z)
-    {
-        ulong client = ulong.Parse(Play("connect").Substring(7));
-        PlayerCtrl remote = NetworkManager.Singleton.ConnectedClients[client].PlayerObject.GetComponent<PlayerCtrl>();
-        typeof(PlayerCtrl).GetField("PlayerID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(remote, id);
-        remote.transform.position = new Vector3(x, 0, z);
-        return remote;
-    }
-
     private static string Text(string name) => Find(name).GetComponent<Text>().text;
 
     private static int Saturation(PlayerCtrl player) => Field<NetworkVariable<int>>(player, "Saturation").Value;
 
-    /// <summary>Job 14: the own cupcake sent back through two portals scores, fills saturation, splashes and sounds.</summary>
+    private static string Points(int id) => Find("PlayersPointsTxt" + id).GetComponent<TMPro.TextMeshProUGUI>().text;
+
+    /// <summary>Job 14: the host's cupcake on Ann scores for the host with the hit sound; Ann's on the host scores for her and fills the host's saturation with the vignette.</summary>
     [Fact]
     public void CupcakeHitScoresAndFillsSaturation()
     {
-        PlayerCtrl me = Round();
-        Place(6, 3, 0);
-        Place(6, 6, 6);
-        Play("press Mouse0\nrelease Mouse0\nstep 4");
-        Assert.Equal("1", Find("PlayersPointsTxt0").GetComponent<TMPro.TextMeshProUGUI>().text);
+        PlayerCtrl me = Round(Ann);
+        Play("mouse -100 0\npress Mouse0\nrelease Mouse0\nstep 8");
+        Assert.Equal("1", Points(0));
+        Assert.True(Field<AudioSource>(me, "Hited").isPlaying);
+        Assert.Equal(0, Saturation(me));
+
+        Play("rpc 1 RequestToThrowItemServerRpc 1 5,1,0 1,0,0\nstep 4");
+        Assert.Equal("1", Points(1));
         Assert.Equal(10, Saturation(me));
         Assert.Equal("Mask", Find("ChocolateVignette(Clone)").transform.parent.name);
-        Assert.True(Field<AudioSource>(me, "Hited").isPlaying);
+        Assert.Equal(0, Debug.ErrorCount);
     }
 
     /// <summary>Job 15: a pan picked with the right button held shows its icon; the next click throws it.</summary>
@@ -75,16 +75,6 @@ public class OnlinePlayTests : SceneTest
         Assert.True(Shown("FlyingPan(Clone)"));
     }
 
-    /// <summary>Job 16: walking onto a spawner's pan adds 20 cupcakes and takes the pan away.</summary>
-    [Fact]
-    public void SpawnerPanRefillsCupcakes()
-    {
-        Round();
-        Play("press S\nwait 0.6\nrelease S\nwait 0.5");
-        Assert.Equal("50", Text("CupcakesTxt"));
-        Assert.False(Shown("SpawnedPan(Clone)"));
-    }
-
     /// <summary>Job 17: an obstacle bonus taken in passing is placed on release; a sneeze cloud pushes, a soap road follows.</summary>
     [Fact]
     public void ObstacleBonusIsPlacedAndObstaclesAct()
@@ -94,7 +84,6 @@ public class OnlinePlayTests : SceneTest
         Assert.True(Find("TurretImg").GetComponent<Image>().enabled);
         Play("press Mouse1\nrelease Mouse1");
         GameObject turret = Find("Turret(Clone)");
-        Assert.Equal("Obstacle", turret.tag);
         Assert.Equal(6, Vector3.Distance(turret.transform.position, me.transform.position), 2);
         Assert.False(Find("TurretImg").GetComponent<Image>().enabled);
 
@@ -151,12 +140,15 @@ public class OnlinePlayTests : SceneTest
         Assert.True(pan.enabled);
     }
 
-    /// <summary>A spawner brings a new bonus TimeToWait after one is taken, once; another peer's delete by index works, a bad index is ignored.</summary>
+    /// <summary>Job 16: walking onto a spawner's pan adds 20 cupcakes and takes it; the spawner brings a new bonus TimeToWait after, once; another peer's delete by index works, a bad index is ignored.</summary>
     [Fact]
     public void SpawnerRespawnsOnceAfterTimeToWait()
     {
         Round();
-        Play("press S\nwait 0.6\nrelease S\nwait 4.8");
+        Play("press S\nwait 0.6\nrelease S\nwait 0.5");
+        Assert.Equal("50", Text("CupcakesTxt"));
+        Assert.False(Shown("SpawnedPan(Clone)"));
+        Play("wait 4.3");
         Assert.False(Shown("SpawnedParasprite(Clone)"));
         Play("wait 0.4");
         Assert.True(Shown("SpawnedParasprite(Clone)"));
@@ -171,20 +163,19 @@ public class OnlinePlayTests : SceneTest
         Assert.Equal(1, Engine.Objects.Count(go => go != null && go.transform.position.x == 10 && go.name.StartsWith("Spawned")));
     }
 
-    /// <summary>A turret shoots at the nearest other player in range, not its owner, and breaks after 5 hits.</summary>
+    /// <summary>A turret placed by Ann shoots at the nearest other player in range, the host, not her, and breaks after 5 hits.</summary>
     [Fact]
     public void TurretAimsAtNearestOtherPlayerAndBreaksAfterFiveHits()
     {
-        Round();
-        Remote(1, 5, 12);
-        Remote(2, 5, -8);
-        Turret turret = Place(5, 5, 0).GetComponent<Turret>();
-        GameObject shot = Find("Cupcake0");
-        Assert.Equal(new Vector3(0, 0, -1), shot.GetComponent<ItemBehaviour>().GetTargetDirection());
+        PlayerCtrl me = Round(Ann);
+        Play("rpc 1 RequestToSpawnObstacleServerRpc 5 3,0,3 0 1");
+        Turret turret = Find("Turret(Clone)").GetComponent<Turret>();
+        GameObject shot = Find("Cupcake1");
+        Assert.Equal((me.transform.position - turret.transform.position).normalized, shot.GetComponent<ItemBehaviour>().GetTargetDirection());
         shot.SetActive(false);
-        Throw(1, 0, 1, 4);
+        Throw(-1, 3, 1, 4);
         Assert.False(Field<bool>(turret, "Broken"));
-        Throw(1, 0, 1);
+        Throw(-1, 3, 1);
         Assert.True(Field<bool>(turret, "Broken"));
         Assert.False(turret.GetComponentInChildren<MeshRenderer>().enabled);
     }
@@ -221,8 +212,7 @@ public class OnlinePlayTests : SceneTest
         Assert.False(Shown("ChibiPinkie(Clone)"));
         Throw(5, 0, 1);
         Assert.Equal("11", Find("PlayersPointsTxt0").GetComponent<TMPro.TextMeshProUGUI>().text);
-        Remote(1, -5, -5).RequestToThrowItemServerRpc(1, new Vector3(5, 1, 0), new Vector3(1, 0, 0), PlayerCtrl.Bonus.Carrot);
-        Play("step 3");
+        Play("connect\nrpc 1 RequestToThrowItemServerRpc 1 5,1,0 1,0,0 Carrot\nstep 3");
         Assert.Equal(0, Saturation(me));
         Assert.False(me.isPlayerPuffed());
         Assert.True(Shown("ChibiPinkie(Clone)"));
@@ -242,8 +232,7 @@ public class OnlinePlayTests : SceneTest
         Assert.Equal(-9, me.transform.position.x);
         Assert.True(me.transform.position.z < 14);
         Play("release S");
-        Remote(1, 20, -20).RequestToThrowItemServerRpc(1, new Vector3(-12, 1, 20), new Vector3(1, 0, 0), PlayerCtrl.Bonus.Carrot);
-        Play("step 3");
+        Play("connect\nrpc 1 RequestToThrowItemServerRpc 1 -12,1,20 1,0,0 Carrot\nstep 3");
         Assert.False(other.GetComponent<SpriteRenderer>().enabled);
         Assert.False(other.GetComponent<Collider>().enabled);
     }

@@ -1,8 +1,10 @@
 // Stand-in for Unity Netcode's RPC attributes and RPC parameters (Netcode can't be had here).
 // This process is the host and there is no other, so an RPC is a plain method: calling it runs it
-// here, and the attributes and parameters only describe what a network would do with the call.
+// here. Only a ClientRpc given ClientRpcParams runs where its targets include this process's client:
+// the build step in CodeGen/ puts that check (TargetsLocalClient) at its start, as Netcode's own does.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Unity.Netcode
 {
@@ -25,7 +27,7 @@ namespace Unity.Netcode
     }
 
     /// <summary>
-    /// Which clients a ClientRpc is meant for (plain data; nothing is sent).
+    /// Which clients a ClientRpc is meant for (nothing is sent).
     /// </summary>
     public struct ClientRpcSendParams
     {
@@ -33,10 +35,16 @@ namespace Unity.Netcode
     }
 
     /// <summary>
-    /// The parameters of a ClientRpc call (plain data; nothing is sent).
+    /// The parameters of a ClientRpc call (nothing is sent).
     /// </summary>
     public struct ClientRpcParams
     {
         public ClientRpcSendParams Send;
+
+        /// <summary>
+        /// Whether this process's client is among the targets; every client is when none are named.
+        /// </summary>
+        public bool TargetsLocalClient => Send.TargetClientIds == null
+            || (NetworkManager.Singleton != null && Send.TargetClientIds.Contains(NetworkManager.Singleton.LocalClientId));
     }
 }
