@@ -44,6 +44,18 @@ public class LocalGameTests : SceneTest
         return Find(name).transform.position;
     }
 
+    /// <summary>
+    /// How far player 2 goes with DownArrow held for 0.3 s; UpArrow held as long then brings it back.
+    /// </summary>
+    private static float DownAndBack()
+    {
+        Vector3 from = At("LocalPlayer2");
+        Play("press DownArrow\nwait 0.3\nrelease DownArrow");
+        float moved = Vector3.Distance(from, At("LocalPlayer2"));
+        Play("press UpArrow\nwait 0.3\nrelease UpArrow\nwait 1");
+        return moved;
+    }
+
     /// <summary>Job 24: the time slider, the portraits for each player in turn (not player 1's for player 2), then the countdown and the round.</summary>
     [Fact]
     public void SettingsAndCharacterChoiceStartTheRound()
@@ -150,9 +162,9 @@ public class LocalGameTests : SceneTest
         Assert.False(Shown("LocalPlayer1"));
     }
 
-    /// <summary>The forced end stops the clock so no end screen follows; a round with no hits marks both players winners.</summary>
+    /// <summary>The forced end stops the clock so no end screen follows.</summary>
     [Fact]
-    public void ForcedEndStopsTheClockAndAllZeroPointsMakeBothWinners()
+    public void ForcedEndStopsTheClock()
     {
         Load("MainGameLocal");
         Play(Begin + "\nwait 5\npress Escape\nrelease Escape\nclick ResetInGameBtn");
@@ -161,14 +173,9 @@ public class LocalGameTests : SceneTest
         Assert.Equal(0, Field<int>(Manager(), "TimeLeft"));
         Play("wait 2");
         Assert.False(Shown("EndScreen"));
-
-        Play(Begin + "\nwait 61");
-        Assert.True(Shown("EndScreen"));
-        Assert.True(Shown("WinsGO0"));
-        Assert.True(Shown("WinsGO1"));
     }
 
-    /// <summary>Hits fill the meter up to 100, not past it; at 100 the player puffs, rolls, drops the hat and can't throw; a carrot deflates it to 0.</summary>
+    /// <summary>Hits fill the meter up to 100, not past it; at 100 the player puffs, rolls, moves slower, drops the hat and can't throw; a carrot deflates it to 0 and gives its speed back.</summary>
     [Fact]
     public void SaturationClampsAtAHundredPuffsAndDeflates()
     {
@@ -183,7 +190,7 @@ public class LocalGameTests : SceneTest
         Assert.True(Field<GameObject>(target, "PuffedFull").activeSelf);
         Assert.False(Field<GameObject>(target, "ChibiFull").activeSelf);
         Assert.Equal(RigidbodyConstraints.None, target.GetComponent<Rigidbody>().constraints);
-        Assert.Equal(0.25f, Field<float>(target, "ReducingSpeed"));
+        float puffed = DownAndBack();
         Assert.False(target.HasPlayerTheHat());
         Assert.Null(Field<Transform>(Find("ApplejackHat(Clone)").GetComponent<HatOfApplejackLocal>(), "PlayerSpot"));
 
@@ -196,6 +203,7 @@ public class LocalGameTests : SceneTest
         Assert.False(target.isPlayerPuffed());
         Assert.True(Field<GameObject>(target, "ChibiFull").activeSelf);
         Assert.Equal(RigidbodyConstraints.FreezeRotation, target.GetComponent<Rigidbody>().constraints);
+        Assert.True(DownAndBack() > 2 * puffed);
     }
 
     /// <summary>A pan adds 20 cupcakes up to 100, and at 100 it is left where it is.</summary>

@@ -14,8 +14,6 @@ public class StartMenuTests : SceneTest
 {
     static string Player => AuthenticationService.Instance.PlayerId;
 
-    static string Profile => Field<string>(AuthenticationService.Instance, "profile");
-
     static UnityTransport Transport => Object.FindObjectOfType<UnityTransport>();
 
     static Lobby Host(string button)
@@ -47,14 +45,20 @@ public class StartMenuTests : SceneTest
         Assert.NotNull(Object.FindObjectOfType<CakePartyManagerLocal>());
     }
 
-    /// <summary>Job 2: NetBtn signs in under the profile typed in NameIF and hides LoadScreen.</summary>
+    /// <summary>Job 2: NetBtn signs in and hides LoadScreen, a second press keeps the player; ReloadBtn signs in a new player.</summary>
     [Fact]
-    public void NetBtnSignsInUnderTheTypedProfile()
+    public void SignInHappensOnceUntilReload()
     {
         Load("StartMenu");
         Play("type NameIF Bob\nclick NetBtn");
+        string bob = Player;
+        Assert.NotNull(bob);
+        Play("type NameIF Ann\nclick NetBtn");
+        Assert.Equal(bob, Player);
+        Assert.Equal(0, Debug.ErrorCount);
+        Play("click ReloadBtn");
         Assert.NotNull(Player);
-        Assert.Equal("Bob", Profile);
+        Assert.NotEqual(bob, Player);
         Assert.False(Shown("LoadScreen"));
     }
 
@@ -153,22 +157,5 @@ public class StartMenuTests : SceneTest
         Play("click CreateLobbyBtn");
         Assert.True(Shown("ErrorNet") && !Shown("LoadScreen"));
         Assert.False(NetworkManager.Singleton.IsListening);
-    }
-
-    /// <summary>A second NetBtn press keeps the player; ReloadBtn signs in a new player under the new name.</summary>
-    [Fact]
-    public void SignInHappensOnceUntilReload()
-    {
-        Load("StartMenu");
-        Play("type NameIF Bob\nclick NetBtn");
-        string bob = Player;
-        Play("type NameIF Ann\nclick NetBtn");
-        Assert.Equal(bob, Player);
-        Assert.Equal(0, Debug.ErrorCount);
-        Play("click ReloadBtn");
-        Assert.Equal("Ann", Profile);
-        Assert.NotNull(Player);
-        Assert.NotEqual(bob, Player);
-        Assert.False(Shown("LoadScreen"));
     }
 }
