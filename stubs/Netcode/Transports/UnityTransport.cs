@@ -16,7 +16,7 @@ namespace Unity.Netcode.Transports.UTP
         /// <summary>
         /// Relay data for a host: its own allocation.
         /// </summary>
-        public void SetHostRelayData(string ipAddress, ushort port, byte[] allocationId, byte[] key, byte[] connectionData, bool isSecure = false)
+        public void SetHostRelayData(string ipAddress, ushort port, byte[] allocationId, byte[] key, byte[] connectionData)
         {
             SetRelayData(connectionData, null);
         }
@@ -24,7 +24,7 @@ namespace Unity.Netcode.Transports.UTP
         /// <summary>
         /// Relay data for a client: its allocation and the host's connection data.
         /// </summary>
-        public void SetClientRelayData(string ipAddress, ushort port, byte[] allocationId, byte[] key, byte[] connectionData, byte[] hostConnectionData, bool isSecure = false)
+        public void SetClientRelayData(string ipAddress, ushort port, byte[] allocationId, byte[] key, byte[] connectionData, byte[] hostConnectionData)
         {
             SetRelayData(connectionData, hostConnectionData);
         }

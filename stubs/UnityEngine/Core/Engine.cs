@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> assets = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
-        private static readonly List<(Object target, double due)> pendingDestroys = new List<(Object, double)>();
+        private static readonly List<Object> pendingDestroys = new List<Object>();
         private static int buildDepth;
         private static LoopSynchronizationContext context = new LoopSynchronizationContext();
 
@@ -26,7 +26,7 @@ namespace UnityEngine
         {
             InstallContext();
             // What the host's input destroyed between frames goes first, at the end of that input's frame.
-            DestroyDue();
+            DestroyPending();
             SceneManager.LoadPending();
             for (int i = 0; i < behaviours.Count; i++)
             {
@@ -43,7 +43,7 @@ namespace UnityEngine
             Coroutine.RunAll();
             context.RunPending();
             Broadcast("LateUpdate");
-            DestroyDue();
+            DestroyPending();
             Guard(Input.EndFrame);
             Time.frameCount++;
         }
@@ -222,16 +222,15 @@ namespace UnityEngine
                 .SelectMany(go => (go is T self ? new[] { self } : Array.Empty<T>()).Concat(go.GetComponents<T>()));
         }
 
-        internal static void ScheduleDestroy(Object target, double due) => pendingDestroys.Add((target, due));
+        internal static void ScheduleDestroy(Object target) => pendingDestroys.Add(target);
 
-        private static void DestroyDue()
+        private static void DestroyPending()
         {
-            Predicate<(Object target, double due)> isDue = p => p.due <= Time.Now + 1e-6;
-            List<(Object target, double due)> due;
-            while ((due = pendingDestroys.FindAll(isDue)).Count > 0)
+            while (pendingDestroys.Count > 0)
             {
-                pendingDestroys.RemoveAll(isDue);
-                due.ForEach(p => DestroyNow(p.target));
+                Object[] batch = pendingDestroys.ToArray();
+                pendingDestroys.Clear();
+                Array.ForEach(batch, DestroyNow);
             }
             Compact();
         }

@@ -99,25 +99,25 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-        /// <summary>This object (always searched) and its descendants, depth first; without includeInactive an
-        /// inactive child and what lies under it are skipped.</summary>
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        /// <summary>This object (always searched) and its descendants, depth first; an inactive child and what
+        /// lies under it are skipped.</summary>
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>(GetComponents<T>());
-            CollectInChildren(found, includeInactive);
+            CollectInChildren(found);
             return found.ToArray();
         }
 
-        private void CollectInChildren<T>(List<T> found, bool includeInactive)
+        private void CollectInChildren<T>(List<T> found)
         {
             foreach (Transform child in transform.children)
             {
-                if (includeInactive || child.gameObject.activeSelf)
+                if (child.gameObject.activeSelf)
                 {
                     found.AddRange(child.gameObject.GetComponents<T>());
-                    child.gameObject.CollectInChildren(found, includeInactive);
+                    child.gameObject.CollectInChildren(found);
                 }
             }
         }

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Object (Unity can't be had here): naming, null-on-destroy, Instantiate, Destroy, Find.
-using System;
 using System.Linq;
 
 namespace UnityEngine
@@ -47,15 +46,9 @@ namespace UnityEngine
         /// <summary>Destroys the object at the end of the current frame.</summary>
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        /// <summary>Destroys the object at the end of the frame in which t more seconds of game time have passed.</summary>
-        public static void Destroy(Object obj, float t)
-        {
             if (!IsNull(obj))
             {
-                Engine.ScheduleDestroy(obj, Time.Now + Math.Max(0f, t));
+                Engine.ScheduleDestroy(obj);
             }
         }
 

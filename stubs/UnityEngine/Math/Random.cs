@@ -24,15 +24,7 @@ namespace UnityEngine
         /// <summary>An int in [min, max), the top excluded; min when the range is empty.</summary>
         public static int Range(int min, int max)
         {
-            if (max > min)
-            {
-                return generator.Next(min, max);
-            }
-            if (max < min)
-            {
-                return max + 1 + generator.Next(0, min - max);
-            }
-            return min;
+            return max > min ? generator.Next(min, max) : min;
         }
     }
 }

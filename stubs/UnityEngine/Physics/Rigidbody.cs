@@ -13,21 +13,17 @@ namespace UnityEngine
         // Spin is capped at this many radians per second, as Unity's default maxAngularVelocity.
         private const float MaxAngularSpeed = 7f;
 
+        // Spin damping, as drag for the spin: Unity's default angularDrag.
+        private const float AngularDrag = 0.05f;
+
         private bool kinematic;
         private Vector3 linearVelocity;
         private Vector3 spin;
         private Vector3 pendingAcceleration;
-        private Vector3 pendingVelocityChange;
         private Vector3 pendingAngularAcceleration;
-        private Vector3 pendingAngularVelocityChange;
-
-        public float mass { get; set; } = 1f;
 
         /// <summary>Linear damping: each step the velocity is divided by (1 + drag * step).</summary>
         public float drag { get; set; }
-
-        /// <summary>Angular damping, as drag for the spin.</summary>
-        public float angularDrag { get; set; } = 0.05f;
 
         public RigidbodyConstraints constraints { get; set; }
 
@@ -52,55 +48,23 @@ namespace UnityEngine
             set => linearVelocity = value;
         }
 
-        /// <summary>Taken at the next physics step; ignored by a kinematic body.</summary>
+        /// <summary>A force on a body of mass 1, taken at the next physics step; ignored by a kinematic body.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (kinematic)
+            if (!kinematic)
             {
-                return;
-            }
-            switch (mode)
-            {
-                case ForceMode.Force:
-                    pendingAcceleration += force / SafeMass;
-                    break;
-                case ForceMode.Acceleration:
-                    pendingAcceleration += force;
-                    break;
-                case ForceMode.Impulse:
-                    pendingVelocityChange += force / SafeMass;
-                    break;
-                case ForceMode.VelocityChange:
-                    pendingVelocityChange += force;
-                    break;
+                pendingAcceleration += force;
             }
         }
 
-        /// <summary>As AddForce, for the spin; the mass stands in for the inertia on every axis.</summary>
+        /// <summary>As AddForce, for the spin (an inertia of 1 on every axis).</summary>
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
-            if (kinematic)
+            if (!kinematic)
             {
-                return;
-            }
-            switch (mode)
-            {
-                case ForceMode.Force:
-                    pendingAngularAcceleration += torque / SafeMass;
-                    break;
-                case ForceMode.Acceleration:
-                    pendingAngularAcceleration += torque;
-                    break;
-                case ForceMode.Impulse:
-                    pendingAngularVelocityChange += torque / SafeMass;
-                    break;
-                case ForceMode.VelocityChange:
-                    pendingAngularVelocityChange += torque;
-                    break;
+                pendingAngularAcceleration += torque;
             }
         }
-
-        private float SafeMass => mass > 0f ? mass : 1f;
 
         /// <summary>One fixed step: called by Physics.Simulate for each body on an active object.</summary>
         internal void Step(float dt)
@@ -111,13 +75,13 @@ namespace UnityEngine
                 return;
             }
 
-            linearVelocity += pendingAcceleration * dt + pendingVelocityChange;
+            linearVelocity += pendingAcceleration * dt;
             linearVelocity /= 1f + Math.Max(drag, 0f) * dt;
             linearVelocity = FreezeAxes(linearVelocity, RigidbodyConstraints.FreezePositionX,
                 RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ);
 
-            spin += pendingAngularAcceleration * dt + pendingAngularVelocityChange;
-            spin /= 1f + Math.Max(angularDrag, 0f) * dt;
+            spin += pendingAngularAcceleration * dt;
+            spin /= 1f + AngularDrag * dt;
             spin = FreezeAxes(spin, RigidbodyConstraints.FreezeRotationX,
                 RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ);
             if (spin.magnitude > MaxAngularSpeed)
@@ -157,9 +121,7 @@ namespace UnityEngine
         private void ClearPending()
         {
             pendingAcceleration = Vector3.zero;
-            pendingVelocityChange = Vector3.zero;
             pendingAngularAcceleration = Vector3.zero;
-            pendingAngularVelocityChange = Vector3.zero;
         }
     }
 }
