@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using TMPro;
 using Unity.Multiplayer.Samples.Utilities.ClientAuthority;
 using Unity.Netcode;
-using Unity.Netcode.Transports.UTP;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -17,10 +15,6 @@ public static partial class Scenes
     /// </summary>
     private static void MainGame()
     {
-        if (StartHostIfAlone())
-        {
-            return;
-        }
         MakeWorld();
         Camera camera = Make("MainCamera", null, "MainCamera", typeof(Camera)).GetComponent<Camera>();
         camera.transform.position = new Vector3(0, 25, -25);
@@ -41,33 +35,6 @@ public static partial class Scenes
         Set(manager, "PuffedPrefabs", MakeModels("Puffed"));
         Set(manager, "ApplejackHat", MakeHat(false));
         Set(manager, "PlayerPrefab", MakePlayer(cupcake));
-    }
-
-    /// <summary>
-    /// When MainGame is started directly: makes the NetworkManager (UnityTransport, a "Player" name child) that, once
-    /// this empty load is over, hosts and loads MainGame over the network as StartMenu's CreateLobbyBtn does.
-    /// True if it did.
-    /// </summary>
-    private static bool StartHostIfAlone()
-    {
-        if (Object.FindObjectOfType<NetworkManager>() != null)
-        {
-            return false;
-        }
-        GameObject go = Make("NetworkManager", null, null, typeof(NetworkManager), typeof(UnityTransport));
-        Make("Player", go.transform);
-        SceneManager.SceneLoaded += HostAndLoad;
-        return true;
-    }
-
-    /// <summary>
-    /// Starts the host and loads MainGame over the network (once, after the empty load).
-    /// </summary>
-    private static void HostAndLoad(string scene)
-    {
-        SceneManager.SceneLoaded -= HostAndLoad;
-        NetworkManager.Singleton.StartHost();
-        NetworkManager.Singleton.SceneManager.LoadScene("MainGame", LoadSceneMode.Single);
     }
 
     /// <summary>
