@@ -22,8 +22,6 @@ public class ObstacleManager : MonoBehaviour
     public void SpawnObstacle(int ObstacleID, Vector3 Position, float YAxis, int PlayerID, Transform PlayerTransform)
     {
         GameObject Obstacle = Instantiate(Obstacles[ObstacleID], Position, Quaternion.Euler(0, YAxis, 0));
-        // The resets remove everything tagged "Obstacle".
-        Obstacle.tag = "Obstacle";
 
         if (PlayerTransform != null && Obstacle.TryGetComponent(out SoapRoadBehaviour SoapRoad))
         {

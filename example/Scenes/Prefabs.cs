@@ -158,8 +158,8 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The "ObstacleManager" object with its six obstacle prefabs at ids 2..7 (0 and 1 empty); turret and portal
-    /// throw the given cupcake prefab.
+    /// The "ObstacleManager" object with its six obstacle prefabs at ids 2..7 (0 and 1 empty), tagged "Obstacle" for
+    /// the resets to remove; turret and portal throw the given cupcake prefab.
     /// </summary>
     public static ObstacleManager MakeObstacleManager(GameObject cupcake)
     {
@@ -175,7 +175,7 @@ public static partial class Scenes
     /// </summary>
     static GameObject MakePillow()
     {
-        GameObject go = Make("Pillow", null, null, typeof(PillowBehaviour));
+        GameObject go = Make("Pillow", null, "Obstacle", typeof(PillowBehaviour));
         AddSphere(go, 2f, false);
         AddSphere(go, 0.4f, true);
         MakeMesh("Model", go.transform);
@@ -190,7 +190,7 @@ public static partial class Scenes
     /// </summary>
     static GameObject MakeSneezeCloud()
     {
-        GameObject go = Make("SneezeCloud", null, null, typeof(SneezeCloudBehaviour));
+        GameObject go = Make("SneezeCloud", null, "Obstacle", typeof(SneezeCloudBehaviour));
         AddSphere(go, 4f, true);
         MakeMesh("Cloud", go.transform);
         return Asset(go);
@@ -201,7 +201,7 @@ public static partial class Scenes
     /// </summary>
     static GameObject MakeSoapRoad()
     {
-        GameObject go = Make("SoapRoad", null, null, typeof(SoapRoadBehaviour));
+        GameObject go = Make("SoapRoad", null, "Obstacle", typeof(SoapRoadBehaviour));
         Set(go.GetComponent<SoapRoadBehaviour>(), "SoapPuddle", Asset(MakeMesh("SoapPuddle")));
         return Asset(go);
     }
@@ -212,7 +212,7 @@ public static partial class Scenes
     /// </summary>
     static GameObject MakeTurret(GameObject cupcake)
     {
-        GameObject go = Make("Turret", null, null, typeof(Turret));
+        GameObject go = Make("Turret", null, "Obstacle", typeof(Turret));
         AddSphere(go, 1.5f, true);
         MakeMesh("Base", go.transform);
         Turret turret = go.GetComponent<Turret>();
@@ -230,7 +230,7 @@ public static partial class Scenes
     /// </summary>
     static GameObject MakePortal(GameObject cupcake)
     {
-        GameObject go = Make("Portal", null, null, typeof(Portal), typeof(SpriteRenderer));
+        GameObject go = Make("Portal", null, "Obstacle", typeof(Portal), typeof(SpriteRenderer));
         AddSphere(go, 1.5f, true);
         AddParticles(go.transform, 1);
         Portal portal = go.GetComponent<Portal>();
@@ -245,7 +245,7 @@ public static partial class Scenes
     /// </summary>
     static GameObject MakeParaspriteCloud()
     {
-        GameObject go = Make("ParaspriteCloud", null, null, typeof(ParaspriteCloud));
+        GameObject go = Make("ParaspriteCloud", null, "Obstacle", typeof(ParaspriteCloud));
         AddSphere(go, 3f, true);
         GameObject swarm = MakeMesh("Swarm", go.transform, null, typeof(ParticleSystem));
         Set(go.GetComponent<ParaspriteCloud>(), "SwallowCupcakes", swarm.GetComponent<ParticleSystem>());
