@@ -181,11 +181,11 @@ public class CakePartyManagerLocal : MonoBehaviour
     /// Player 1 registers from the scene at start and player 2 when the UI creates it, so the IDs
     /// are 0 and 1.
     /// </summary>
-    public int RegistNewPlayer(PlayerCtrlLocal player)
+    public int RegistNewPlayer(PlayerCtrlLocal Player)
     {
         // PlayersInGame, PlayersPoints and PlayersCharacters are parallel lists indexed by player
         // ID.
-        PlayersInGame.Add(player);
+        PlayersInGame.Add(Player);
         int currentPlayerID = PlayersInGame.Count - 1;
 
         PlayersPoints.Add(0);
@@ -200,9 +200,9 @@ public class CakePartyManagerLocal : MonoBehaviour
     /// Called by the UI's portrait buttons with player 0 or 1. The UI itself keeps player 2 from
     /// taking player 1's character.
     /// </summary>
-    public void ChangePrepareCharacter(int player, int character)
+    public void ChangePrepareCharacter(int Player, int Character)
     {
-        PlayersCharacters[player] = character;
+        PlayersCharacters[Player] = Character;
     }
 
     #region Game Session Ctrls
