@@ -1,6 +1,6 @@
 // Stand-in for Unity Netcode's NetworkVariable and its permissions (Netcode can't be had here).
 // This process is the only peer, so the value is simply held here; the permissions are taken but
-// neither kept nor enforced, since the host also runs the RPCs meant for the other clients.
+// neither kept nor enforced.
 namespace Unity.Netcode
 {
     public enum NetworkVariableReadPermission
