@@ -134,8 +134,8 @@ public class PrototypeTests : SceneTest
         GameObject apple = Find("Apple(Clone)");
         Assert.Equal(player.transform.position + Vector3.up * 2.5f, apple.transform.position);
         Assert.False(apple.GetComponent<Rigidbody>().isKinematic);
-        GameObject remote = Remote();
-        typeof(PlayerTest2).GetMethod("RequestThrowServerRpc", Any).Invoke(remote.GetComponent<PlayerTest2>(), new object[] { Vector3.zero, Vector3.right * 5000 });
+        Remote();
+        Play("rpc 1 RequestThrowServerRpc 0,0,0 5000,0,0");
         GameObject copy = Find("Apple(Clone)");
         Assert.NotEqual(apple, copy);
         Play("step");
