@@ -44,7 +44,7 @@ namespace Unity.Netcode
                 UnityEngine.SceneManagement.SceneManager.SceneLoaded += OnSceneLoaded;
                 listening = true;
             }
-            UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName, loadSceneMode);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
         }
 
         internal void CancelPendingLoad()

@@ -10,7 +10,7 @@ namespace UnityEngine.UI
         }
 
         // A fresh event for each instance: Instantiate does not copy listeners to a clone.
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public bool interactable { get; set; } = true;
 

@@ -12,7 +12,7 @@ namespace UnityEngine.UI
         private float currentValue;
 
         // A fresh event for each instance: Instantiate does not copy listeners to a clone.
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
 
         // Setting a different value invokes onValueChanged with it.
         public float value

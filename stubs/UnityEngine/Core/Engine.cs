@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> assets = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
-        private static readonly List<Object> pendingDestroys = new List<Object>();
+        private static readonly List<GameObject> pendingDestroys = new List<GameObject>();
         private static int buildDepth;
         private static LoopSynchronizationContext context = new LoopSynchronizationContext();
 
@@ -105,13 +105,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Turns go and its children into a prefab asset: out of the scene, no messages, kept until Reset.</summary>
+        /// <summary>Turns a root go and its children into a prefab asset: out of the scene, no messages, kept until Reset.</summary>
         public static void MakeAsset(GameObject go)
         {
-            if (go.transform.parent != null)
-            {
-                go.transform.SetParent(null, true);
-            }
             foreach (GameObject g in Subtree(go))
             {
                 g.isAsset = true;
@@ -222,13 +218,13 @@ namespace UnityEngine
                 .SelectMany(go => (go is T self ? new[] { self } : Array.Empty<T>()).Concat(go.GetComponents<T>()));
         }
 
-        internal static void ScheduleDestroy(Object target) => pendingDestroys.Add(target);
+        internal static void ScheduleDestroy(GameObject target) => pendingDestroys.Add(target);
 
         private static void DestroyPending()
         {
             while (pendingDestroys.Count > 0)
             {
-                Object[] batch = pendingDestroys.ToArray();
+                GameObject[] batch = pendingDestroys.ToArray();
                 pendingDestroys.Clear();
                 Array.ForEach(batch, DestroyNow);
             }
@@ -257,37 +253,21 @@ namespace UnityEngine
             }
         }
 
-        private static void DestroyNow(Object target)
+        /// <summary>Destroys root and its children; OnDestroy goes to each behaviour that had its Awake.</summary>
+        private static void DestroyNow(GameObject root)
         {
-            if (target.destroyed)
+            if (root.destroyed)
             {
                 return;
             }
-            if (target is GameObject go)
-            {
-                DestroyTree(go);
-            }
-            else if (target is Transform)
-            {
-                Debug.LogError("Destroying the Transform of " + target.name + " is not allowed; destroy its GameObject.");
-            }
-            else if (target is Component component)
-            {
-                if (component is MonoBehaviour b)
-                {
-                    Farewell(b);
-                }
-                component.destroyed = true;
-                component.gameObject.components.Remove(component);
-            }
-        }
-
-        private static void DestroyTree(GameObject root)
-        {
             List<GameObject> tree = Subtree(root);
             foreach (MonoBehaviour b in tree.SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray())
             {
-                Farewell(b);
+                if (b.awoken)
+                {
+                    Messages.Send(b, "OnDestroy");
+                }
+                Coroutine.Stop(b, c => true);
             }
             root.transform.Attach(null);
             foreach (GameObject go in tree)
@@ -295,15 +275,6 @@ namespace UnityEngine
                 go.destroyed = true;
                 go.components.ForEach(c => c.destroyed = true);
             }
-        }
-
-        private static void Farewell(MonoBehaviour b)
-        {
-            if (b.awoken)
-            {
-                Messages.Send(b, "OnDestroy");
-            }
-            Coroutine.Stop(b, c => true);
         }
     }
 }

@@ -31,8 +31,6 @@ namespace UnityEngine
 
         internal bool ActiveInTree => activeSelf && (transform.parent == null || transform.parent.gameObject.ActiveInTree);
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public void SetActive(bool value)
         {
             if (activeSelf != value)
@@ -70,10 +68,6 @@ namespace UnityEngine
         /// <summary>Awake runs at once if the object is active (after the builder, inside Engine.Build).</summary>
         public Component AddComponent(Type componentType)
         {
-            if (componentType == typeof(Transform))
-            {
-                return transform;
-            }
             if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && components.Any(c => !c.destroyed && c.GetType() == componentType))
             {
                 Debug.LogError("Can't add " + componentType.Name + " to " + name + ": it already has one.");
@@ -133,10 +127,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        /// <summary>Calls the named method (any visibility) on every MonoBehaviour of this object,
-        /// passing value when the method takes one parameter.</summary>
-        public void SendMessage(string methodName, object value = null) => Messages.SendMessage(this, methodName, value);
 
         public static GameObject Find(string name) => Engine.FindAll<GameObject>().FirstOrDefault(go => go.name == name);
 

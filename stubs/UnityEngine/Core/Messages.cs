@@ -1,6 +1,5 @@
 // Part of the UnityEngine stand-in (Unity can't be had here): finds and calls script messages by name, by reflection.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -46,17 +45,14 @@ namespace UnityEngine
         internal static void Send(MonoBehaviour behaviour, string name)
         {
             MethodInfo method = Find(behaviour.GetType(), name, 0);
-            if (method == null)
+            if (method != null)
             {
-                return;
-            }
-            object result = Invoke(method, behaviour, null);
-            if (result is IEnumerator routine && name == "Start")
-            {
-                behaviour.StartCoroutine(routine);
+                Invoke(method, behaviour, null);
             }
         }
 
+        /// <summary>Calls the named method (any visibility) on every MonoBehaviour of an active object,
+        /// passing value when the method takes one parameter.</summary>
         internal static void SendMessage(GameObject go, string name, object value)
         {
             if (go == null || !go.activeInHierarchy)

@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public virtual string name { get; set; } = "";
 
-        public override string ToString() => name + " (" + GetType().Name + ")";
-
         public override bool Equals(object other) => other == null ? destroyed : other is Object o && this == o;
 
         public override int GetHashCode() => base.GetHashCode();
@@ -44,7 +42,7 @@ namespace UnityEngine
         }
 
         /// <summary>Destroys the object at the end of the current frame.</summary>
-        public static void Destroy(Object obj)
+        public static void Destroy(GameObject obj)
         {
             if (!IsNull(obj))
             {

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Color32 (Unity can't be had here): only what the scripts call.
-using System.Globalization;
-
 namespace UnityEngine
 {
     /// <summary>A colour as four bytes; converts to Color (each byte / 255).</summary>
@@ -14,11 +12,6 @@ namespace UnityEngine
         public static implicit operator Color(Color32 c)
         {
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
         }
     }
 }

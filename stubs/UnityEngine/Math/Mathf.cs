@@ -29,32 +29,9 @@ namespace UnityEngine
             return MathF.Abs(f);
         }
 
-        public static float Clamp(float value, float min, float max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            return value > max ? max : value;
-        }
-
         public static int Clamp(int value, int min, int max)
         {
-            if (value < min)
-            {
-                return min;
-            }
-            return value > max ? max : value;
-        }
-
-        public static float Clamp01(float value)
-        {
-            return Clamp(value, 0f, 1f);
-        }
-
-        public static float Sqrt(float f)
-        {
-            return MathF.Sqrt(f);
+            return Math.Clamp(value, min, max);
         }
     }
 }

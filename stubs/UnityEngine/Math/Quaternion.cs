@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Quaternion (Unity can't be had here): only what the scripts and the other stand-ins call.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -9,7 +8,7 @@ namespace UnityEngine
     /// world axes), so Euler(x, y, z) == AngleAxis(y, up) * AngleAxis(x, right) * AngleAxis(z, forward).
     /// Rotating Vector3.forward by Euler(0, 90, 0) gives Vector3.right, and by Euler(90, 0, 0) gives Vector3.down.
     /// </summary>
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -59,10 +58,6 @@ namespace UnityEngine
                     WrapDegrees(angleY * Mathf.Rad2Deg),
                     WrapDegrees(angleZ * Mathf.Rad2Deg));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         /// <summary>Rotation by z degrees about Z, then x about X, then y about Y.</summary>
@@ -89,35 +84,29 @@ namespace UnityEngine
             return new Quaternion(unit.x * s, unit.y * s, unit.z * s, MathF.Cos(half));
         }
 
-        /// <summary>The rotation whose forward (Z) axis points along forward and whose up (Y) axis is as near to upwards as it can be.</summary>
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        /// <summary>The rotation whose forward (Z) axis points along forward and whose up (Y) axis is as near to world up as it can be.</summary>
+        public static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 zAxis = forward.normalized;
             if (zAxis == Vector3.zero)
             {
                 return identity;
             }
-            Vector3 xAxis = Vector3.Cross(upwards, zAxis);
+            Vector3 xAxis = Vector3.Cross(Vector3.up, zAxis);
             if (xAxis.sqrMagnitude < 1e-10f)
             {
-                // Upwards is parallel to forward: keep the side axis as near to world right as it can be.
-                Vector3 side = MathF.Abs(zAxis.x) < 0.9f ? Vector3.right : Vector3.forward;
-                xAxis = side - zAxis * Vector3.Dot(side, zAxis);
+                // Forward is straight up or down: the side axis is taken as world right.
+                xAxis = Vector3.right;
             }
             xAxis = xAxis.normalized;
             Vector3 yAxis = Vector3.Cross(zAxis, xAxis);
             return FromAxes(xAxis, yAxis, zAxis);
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
         /// <summary>Blend from a to b (t clamped to [0, 1]) along the shorter way, normalized.</summary>
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
-            t = Mathf.Clamp01(t);
+            t = Math.Clamp(t, 0f, 1f);
             if (Dot(a, b) < 0f)
             {
                 b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
@@ -160,28 +149,8 @@ namespace UnityEngine
         {
             // v' = v + 2w (q x v) + 2 q x (q x v), with q the vector part.
             Vector3 q = new Vector3(rotation.x, rotation.y, rotation.z);
-            Vector3 t = 2f * Vector3.Cross(q, point);
-            return point + rotation.w * t + Vector3.Cross(q, t);
-        }
-
-        public bool Equals(Quaternion other)
-        {
-            return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Quaternion q && Equals(q);
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(x, y, z, w);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
+            Vector3 t = Vector3.Cross(q, point) * 2f;
+            return point + t * rotation.w + Vector3.Cross(q, t);
         }
 
         private Quaternion Normalized()

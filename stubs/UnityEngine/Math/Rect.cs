@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Rect (Unity can't be had here): only what the scripts call.
-using System.Globalization;
-
 namespace UnityEngine
 {
     /// <summary>A rectangle by its corner (x, y) and its width and height.</summary>
@@ -18,10 +16,5 @@ namespace UnityEngine
         public float y { get; set; }
         public float width { get; set; }
         public float height { get; set; }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
-        }
     }
 }

@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine's Vector2 (Unity can't be had here): only what the scripts and the other stand-ins call.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x;
         public float y;
@@ -46,24 +45,14 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public bool Equals(Vector2 other)
-        {
-            return x.Equals(other.x) && y.Equals(other.y);
-        }
-
         public override bool Equals(object other)
         {
-            return other is Vector2 v && Equals(v);
+            return other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
         }
 
         public override int GetHashCode()
         {
             return HashCode.Combine(x, y);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
         }
     }
 }

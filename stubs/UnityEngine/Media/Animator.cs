@@ -16,15 +16,9 @@ namespace UnityEngine
         [CopyOnInstantiate]
         private List<EventBinding> bindings = new List<EventBinding>();
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            return bools.TryGetValue(name, out value) && value;
-        }
-
         public void SetBool(string name, bool value)
         {
-            bool old = GetBool(name);
+            bools.TryGetValue(name, out bool old);
             bools[name] = value;
             if (old == value || !enabled || !gameObject.activeInHierarchy)
             {
@@ -36,7 +30,7 @@ namespace UnityEngine
                 {
                     foreach (string eventName in binding.Events)
                     {
-                        Engine.Post(() => gameObject.SendMessage(eventName));
+                        Engine.Post(() => Messages.SendMessage(gameObject, eventName, null));
                     }
                 }
             }

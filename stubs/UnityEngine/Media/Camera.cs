@@ -12,7 +12,7 @@ namespace UnityEngine
             {
                 foreach (Camera camera in Object.FindObjectsOfType<Camera>())
                 {
-                    if (camera.enabled && camera.gameObject.CompareTag("MainCamera"))
+                    if (camera.enabled && camera.tag == "MainCamera")
                     {
                         return camera;
                     }

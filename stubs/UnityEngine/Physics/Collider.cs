@@ -28,13 +28,8 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 scale = Vector3.one;
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    scale = Vector3.Scale(scale, t.localScale);
-                }
-                float largest = Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
-                return LocalRadius * largest;
+                Vector3 scale = transform.lossyScale;
+                return LocalRadius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
             }
         }
     }

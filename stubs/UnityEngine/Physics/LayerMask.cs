@@ -12,20 +12,13 @@ namespace UnityEngine
             { "Environment", 8 }
         };
 
-        /// <summary>The layer's index, or -1 for an unknown name.</summary>
-        public static int NameToLayer(string layerName)
-        {
-            return layerName != null && Layers.TryGetValue(layerName, out int index) ? index : -1;
-        }
-
         /// <summary>The mask with a bit for each named layer; unknown names add nothing.</summary>
         public static int GetMask(params string[] layerNames)
         {
             int result = 0;
             foreach (string name in layerNames)
             {
-                int index = NameToLayer(name);
-                if (index >= 0)
+                if (Layers.TryGetValue(name, out int index))
                 {
                     result |= 1 << index;
                 }

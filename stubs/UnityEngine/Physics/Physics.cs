@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine's Physics (Unity can't be had here): Raycast as the scripts call it, and the fixed-step simulation the frame loop runs.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -53,7 +54,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                float t = -half - Mathf.Sqrt(discriminant);
+                float t = -half - MathF.Sqrt(discriminant);
                 if (t < 0f || t > maxDistance || (found && t >= hitInfo.distance))
                 {
                     continue;
@@ -158,11 +159,11 @@ namespace UnityEngine
         {
             if (first != null && second != null && first.gameObject.activeInHierarchy)
             {
-                first.gameObject.SendMessage(message, second);
+                Messages.SendMessage(first.gameObject, message, second);
             }
             if (first != null && second != null && second.gameObject.activeInHierarchy)
             {
-                second.gameObject.SendMessage(message, first);
+                Messages.SendMessage(second.gameObject, message, first);
             }
         }
     }

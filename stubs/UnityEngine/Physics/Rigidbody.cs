@@ -42,14 +42,10 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 velocity
-        {
-            get => linearVelocity;
-            set => linearVelocity = value;
-        }
+        public Vector3 velocity => linearVelocity;
 
         /// <summary>A force on a body of mass 1, taken at the next physics step; ignored by a kinematic body.</summary>
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force)
         {
             if (!kinematic)
             {
@@ -58,7 +54,7 @@ namespace UnityEngine
         }
 
         /// <summary>As AddForce, for the spin (an inertia of 1 on every axis).</summary>
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        public void AddTorque(Vector3 torque)
         {
             if (!kinematic)
             {
@@ -77,13 +73,17 @@ namespace UnityEngine
 
             linearVelocity += pendingAcceleration * dt;
             linearVelocity /= 1f + Math.Max(drag, 0f) * dt;
-            linearVelocity = FreezeAxes(linearVelocity, RigidbodyConstraints.FreezePositionX,
-                RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ);
+            if (constraints.HasFlag(RigidbodyConstraints.FreezePositionY))
+            {
+                linearVelocity.y = 0f;
+            }
 
             spin += pendingAngularAcceleration * dt;
             spin /= 1f + AngularDrag * dt;
-            spin = FreezeAxes(spin, RigidbodyConstraints.FreezeRotationX,
-                RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ);
+            if (constraints.HasFlag(RigidbodyConstraints.FreezeRotation))
+            {
+                spin = Vector3.zero;
+            }
             if (spin.magnitude > MaxAngularSpeed)
             {
                 spin = spin.normalized * MaxAngularSpeed;
@@ -99,23 +99,6 @@ namespace UnityEngine
             {
                 transform.rotation = Quaternion.AngleAxis(turn, spin) * transform.rotation;
             }
-        }
-
-        private Vector3 FreezeAxes(Vector3 v, RigidbodyConstraints x, RigidbodyConstraints y, RigidbodyConstraints z)
-        {
-            if ((constraints & x) != 0)
-            {
-                v.x = 0f;
-            }
-            if ((constraints & y) != 0)
-            {
-                v.y = 0f;
-            }
-            if ((constraints & z) != 0)
-            {
-                v.z = 0f;
-            }
-            return v;
         }
 
         private void ClearPending()

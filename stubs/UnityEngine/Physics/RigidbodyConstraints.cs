@@ -7,12 +7,7 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 1 << 1,
         FreezePositionY = 1 << 2,
-        FreezePositionZ = 1 << 3,
-        FreezeRotationX = 1 << 4,
-        FreezeRotationY = 1 << 5,
-        FreezeRotationZ = 1 << 6,
-        FreezeRotation = FreezeRotationX | FreezeRotationY | FreezeRotationZ
+        FreezeRotation = 1 << 4 | 1 << 5 | 1 << 6
     }
 }
