@@ -72,17 +72,7 @@ namespace Unity.Netcode
         /// </summary>
         public IReadOnlyList<ulong> ConnectedClientsIds => new List<ulong>(connectedClientsIds);
 
-        public NetworkSceneManager SceneManager
-        {
-            get
-            {
-                if (sceneManager == null)
-                {
-                    sceneManager = new NetworkSceneManager(this);
-                }
-                return sceneManager;
-            }
-        }
+        public NetworkSceneManager SceneManager => sceneManager ??= new NetworkSceneManager(this);
 
         private void Awake()
         {
@@ -175,16 +165,9 @@ namespace Unity.Netcode
                 Debug.LogWarning("The host's own client can't be disconnected; Shutdown stops the host.");
                 return;
             }
-            if (!connectedClients.ContainsKey(clientId))
+            if (!connectedClients.ContainsKey(clientId) || pendingDisconnects.Exists(pending => pending.ClientId == clientId))
             {
                 return;
-            }
-            foreach (PendingDisconnect pending in pendingDisconnects)
-            {
-                if (pending.ClientId == clientId)
-                {
-                    return;
-                }
             }
 
             pendingDisconnects.Add(new PendingDisconnect { ClientId = clientId });
@@ -214,17 +197,10 @@ namespace Unity.Netcode
         /// </summary>
         private void Update()
         {
-            List<ulong> due = new List<ulong>();
-            for (int i = pendingDisconnects.Count - 1; i >= 0; i--)
-            {
-                if (pendingDisconnects[i].Due)
-                {
-                    due.Insert(0, pendingDisconnects[i].ClientId);
-                    pendingDisconnects.RemoveAt(i);
-                }
-            }
+            List<PendingDisconnect> due = pendingDisconnects.FindAll(pending => pending.Due);
+            pendingDisconnects.RemoveAll(pending => pending.Due);
 
-            foreach (ulong clientId in due)
+            foreach (ulong clientId in due.ConvertAll(pending => pending.ClientId))
             {
                 if (!IsServer || !connectedClients.ContainsKey(clientId))
                 {
@@ -335,19 +311,11 @@ namespace Unity.Netcode
 
         private void SpawnPlayerObject(ulong clientId)
         {
-            GameObject prefab = NetworkConfig != null ? NetworkConfig.PlayerPrefab : null;
-            if (prefab == null)
+            GameObject prefab = NetworkConfig.PlayerPrefab;
+            if (prefab != null)
             {
-                return;
+                Instantiate(prefab).GetComponent<NetworkObject>().SpawnBy(this, clientId, true, false, false);
             }
-
-            GameObject player = Instantiate(prefab);
-            NetworkObject networkObject = player.GetComponent<NetworkObject>();
-            if (networkObject == null)
-            {
-                throw new InvalidOperationException("The player prefab " + prefab.name + " has no NetworkObject.");
-            }
-            networkObject.SpawnBy(this, clientId, true, false, false);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Unity.Netcode
         /// </summary>
         public void LoadScene(string sceneName, LoadSceneMode loadSceneMode)
         {
-            if (manager == null || !manager.IsServer)
+            if (!manager.IsServer)
             {
                 Debug.LogWarning("Only the server can load a networked scene (" + sceneName + ").");
                 return;
@@ -59,11 +59,6 @@ namespace Unity.Netcode
 
         private void OnSceneLoaded(string sceneName)
         {
-            if (manager == null || !manager.IsServer)
-            {
-                CancelPendingLoad();
-                return;
-            }
             if (sceneName != pendingSceneName)
             {
                 return;

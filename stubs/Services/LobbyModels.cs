@@ -25,10 +25,10 @@ namespace Unity.Services.Lobbies.Models
         public bool IsPrivate { get; }
         public Dictionary<string, DataObject> Data { get; }
 
-        /// <summary>The host first, then those who joined; read by the host, not by the scripts.</summary>
+        /// <summary>The host first, then those who joined; read by the tests, not by the scripts.</summary>
         public List<Player> Players { get; }
 
-        /// <summary>When the last heartbeat ping came (UTC), null before any; a host hook, not called by the scripts.</summary>
+        /// <summary>When the last heartbeat ping came (UTC), null before any; read by the tests, not by the scripts.</summary>
         public DateTime? LastHeartbeat { get; internal set; }
     }
 

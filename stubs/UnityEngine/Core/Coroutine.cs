@@ -1,33 +1,28 @@
-// Stand-in for UnityEngine's Coroutine, YieldInstruction and WaitForSeconds (Unity can't be had here).
+// Stand-in for UnityEngine's Coroutine and WaitForSeconds (Unity can't be had here).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
     /// <summary>Waits this many seconds of game time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
         public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
-    /// <summary>A running routine, advanced once a frame by the loop when its wait is over. A yielded IEnumerator
-    /// runs nested; a yielded Coroutine is waited for; null or anything else waits one frame.</summary>
-    public sealed class Coroutine : YieldInstruction
+    /// <summary>A running routine, advanced once a frame by the loop when its wait is over. A yielded
+    /// WaitForSeconds waits that long; anything else waits one frame.</summary>
+    public sealed class Coroutine
     {
         internal static readonly List<Coroutine> running = new List<Coroutine>();
 
         internal readonly string methodName;
         private readonly MonoBehaviour owner;
-        private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        private readonly IEnumerator routine;
         private double resumeAt;
-        private Coroutine waitingFor;
         private int lastFrame;
         private bool done;
 
@@ -35,7 +30,7 @@ namespace UnityEngine
         {
             this.owner = owner;
             this.methodName = methodName;
-            stack.Push(routine);
+            this.routine = routine;
             lastFrame = Time.frameCount;
         }
 
@@ -71,7 +66,7 @@ namespace UnityEngine
                 {
                     c.done = true;
                 }
-                else if (c.resumeAt <= Time.Now + 1e-6 && (c.waitingFor == null || c.waitingFor.done))
+                else if (c.resumeAt <= Time.Now + 1e-6)
                 {
                     c.lastFrame = Time.frameCount;
                     c.Advance();
@@ -82,38 +77,16 @@ namespace UnityEngine
 
         private void Advance()
         {
-            resumeAt = 0;
-            waitingFor = null;
-            while (!done)
+            try
             {
-                IEnumerator top = stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    done = true;
-                    return;
-                }
-                if (!moved)
-                {
-                    stack.Pop();
-                    done = stack.Count == 0;
-                }
-                else if (top.Current is IEnumerator nested)
-                {
-                    stack.Push(nested);
-                }
-                else
-                {
-                    resumeAt = top.Current is WaitForSeconds wait ? Time.Now + wait.seconds : 0;
-                    waitingFor = top.Current as Coroutine;
-                    return;
-                }
+                done = !routine.MoveNext();
             }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                done = true;
+            }
+            resumeAt = !done && routine.Current is WaitForSeconds wait ? Time.Now + wait.seconds : 0;
         }
     }
 }

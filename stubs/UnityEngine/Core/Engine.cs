@@ -44,7 +44,7 @@ namespace UnityEngine
             context.RunPending();
             Broadcast("LateUpdate");
             DestroyPending();
-            Guard(Input.EndFrame);
+            Input.EndFrame();
             Time.frameCount++;
         }
 
@@ -73,8 +73,8 @@ namespace UnityEngine
             Time.frameCount = 0;
             context = new LoopSynchronizationContext();
             InstallContext();
-            Guard(Input.Reset);
-            Guard(Physics.Reset);
+            Input.Reset();
+            Physics.Reset();
             Debug.ErrorCount = 0;
         }
 

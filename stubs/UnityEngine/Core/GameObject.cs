@@ -11,7 +11,7 @@ namespace UnityEngine
         internal bool isAsset;
         internal bool dontDestroyOnLoad;
 
-        public GameObject(string name = "New Game Object")
+        public GameObject(string name)
         {
             this.name = name;
             transform = (Transform)CreateComponent(typeof(Transform));

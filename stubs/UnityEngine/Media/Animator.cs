@@ -14,7 +14,7 @@ namespace UnityEngine
 
         // Bindings are part of the "controller", so a clone made by Instantiate keeps them.
         [CopyOnInstantiate]
-        private List<EventBinding> bindings = new List<EventBinding>();
+        private List<(string parameter, bool value, string[] events)> bindings = new List<(string, bool, string[])>();
 
         public void SetBool(string name, bool value)
         {
@@ -24,11 +24,11 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (EventBinding binding in bindings.ToArray())
+            foreach ((string parameter, bool bound, string[] events) in bindings.ToArray())
             {
-                if (binding.Parameter == name && binding.Value == value)
+                if (parameter == name && bound == value)
                 {
-                    foreach (string eventName in binding.Events)
+                    foreach (string eventName in events)
                     {
                         Engine.Post(() => Messages.SendMessage(gameObject, eventName, null));
                     }
@@ -40,21 +40,7 @@ namespace UnityEngine
         // to this animator's GameObject.
         public void BindEvents(string parameter, bool value, params string[] events)
         {
-            bindings.Add(new EventBinding(parameter, value, (string[])events.Clone()));
-        }
-
-        private sealed class EventBinding
-        {
-            public readonly string Parameter;
-            public readonly bool Value;
-            public readonly string[] Events;
-
-            public EventBinding(string parameter, bool value, string[] events)
-            {
-                Parameter = parameter;
-                Value = value;
-                Events = events;
-            }
+            bindings.Add((parameter, value, (string[])events.Clone()));
         }
     }
 }

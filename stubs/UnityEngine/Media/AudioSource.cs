@@ -5,28 +5,23 @@ namespace UnityEngine
     // inactive object does not start.
     public class AudioSource : Behaviour
     {
-        private bool playing;
-
         public float pitch = 1f;
         public bool mute;
         public float spatialBlend;
 
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
+        public bool isPlaying { get; private set; }
 
         public void Play()
         {
             if (enabled && gameObject.activeInHierarchy)
             {
-                playing = true;
+                isPlaying = true;
             }
         }
 
         public void Stop()
         {
-            playing = false;
+            isPlaying = false;
         }
     }
 }

@@ -1,42 +1,15 @@
 // Stand-in for UnityEngine's Camera (Unity can't be had here): finding cameras and a plain top-down projection.
-using System.Collections.Generic;
+using System;
 
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
         // The first enabled camera on an active object tagged "MainCamera", or null.
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera camera in Object.FindObjectsOfType<Camera>())
-                {
-                    if (camera.enabled && camera.tag == "MainCamera")
-                    {
-                        return camera;
-                    }
-                }
-                return null;
-            }
-        }
+        public static Camera main => Array.Find(allCameras, camera => camera.tag == "MainCamera");
 
         // Every enabled camera on an active object, in the order the objects are found.
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> cameras = new List<Camera>();
-                foreach (Camera camera in Object.FindObjectsOfType<Camera>())
-                {
-                    if (camera.enabled)
-                    {
-                        cameras.Add(camera);
-                    }
-                }
-                return cameras.ToArray();
-            }
-        }
+        public static Camera[] allCameras => Array.FindAll(FindObjectsOfType<Camera>(), camera => camera.enabled);
 
         // Plain top-down projection: world x gives screen x, world z gives screen y (one unit each, no
         // offset), and screen z is the height of the camera above the point.

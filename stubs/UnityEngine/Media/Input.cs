@@ -63,8 +63,7 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName)
         {
-            float value;
-            return axes.TryGetValue(axisName, out value) ? value : 0f;
+            return axes.GetValueOrDefault(axisName);
         }
 
         // Host hook: presses (true) or releases (false) a key.

@@ -71,8 +71,8 @@ namespace UnityEngine
             return found;
         }
 
-        /// <summary>Host hook: forgets the overlaps of the last step (used between cases).</summary>
-        public static void Reset()
+        /// <summary>Forgets the overlaps of the last step (called by Engine.Reset).</summary>
+        internal static void Reset()
         {
             Touching.Clear();
         }
@@ -85,20 +85,13 @@ namespace UnityEngine
                 body.Step(dt);
             }
 
-            List<Collider> colliders = new List<Collider>();
-            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
-            {
-                if (collider.enabled)
-                {
-                    colliders.Add(collider);
-                }
-            }
+            Collider[] colliders = Array.FindAll(Object.FindObjectsOfType<Collider>(), collider => collider.enabled);
 
             List<(Collider, Collider)> entered = new List<(Collider, Collider)>();
             List<(Collider, Collider)> staying = new List<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
+            for (int i = 0; i < colliders.Length; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i];
                     Collider b = colliders[j];
@@ -116,10 +109,7 @@ namespace UnityEngine
             }
 
             Touching.Clear();
-            foreach ((Collider, Collider) pair in staying)
-            {
-                Touching.Add(pair);
-            }
+            Touching.UnionWith(staying);
 
             foreach ((Collider first, Collider second) in entered)
             {
