@@ -14,7 +14,6 @@ namespace Unity.Netcode
         /// The manager that spawned this object; IsSpawned asks its registry.
         /// </summary>
         private NetworkManager spawnManager;
-        private bool isSceneObject;
 
         public ulong NetworkObjectId { get; private set; }
 
@@ -33,7 +32,7 @@ namespace Unity.Netcode
         /// <summary>
         /// True for an object that was in its scene and spawned with it (kept on shutdown).
         /// </summary>
-        internal bool IsSceneObject => isSceneObject;
+        internal bool IsSceneObject { get; private set; }
 
         /// <summary>
         /// Spawns the object owned by the server. A root object spawned with destroyWithScene false
@@ -82,7 +81,7 @@ namespace Unity.Netcode
 
             spawnManager = manager;
             OwnerClientId = ownerClientId;
-            isSceneObject = sceneObject;
+            IsSceneObject = sceneObject;
             NetworkObjectId = manager.Register(this, playerObject);
 
             if (!destroyWithScene && transform.parent == null)
