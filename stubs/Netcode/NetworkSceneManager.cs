@@ -31,7 +31,7 @@ namespace Unity.Netcode
         /// </summary>
         public void LoadScene(string sceneName, LoadSceneMode loadSceneMode)
         {
-            if (manager == null || !manager.IsServer)
+            if (!manager.IsServer)
             {
                 Debug.LogWarning("Only the server can load a networked scene (" + sceneName + ").");
                 return;
@@ -44,7 +44,7 @@ namespace Unity.Netcode
                 UnityEngine.SceneManagement.SceneManager.SceneLoaded += OnSceneLoaded;
                 listening = true;
             }
-            UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName, loadSceneMode);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
         }
 
         internal void CancelPendingLoad()
@@ -59,11 +59,6 @@ namespace Unity.Netcode
 
         private void OnSceneLoaded(string sceneName)
         {
-            if (manager == null || !manager.IsServer)
-            {
-                CancelPendingLoad();
-                return;
-            }
             if (sceneName != pendingSceneName)
             {
                 return;

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine's Physics (Unity can't be had here): Raycast as the scripts call it, and the fixed-step simulation the frame loop runs.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -53,7 +54,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                float t = -half - Mathf.Sqrt(discriminant);
+                float t = -half - MathF.Sqrt(discriminant);
                 if (t < 0f || t > maxDistance || (found && t >= hitInfo.distance))
                 {
                     continue;
@@ -70,8 +71,8 @@ namespace UnityEngine
             return found;
         }
 
-        /// <summary>Host hook: forgets the overlaps of the last step (used between cases).</summary>
-        public static void Reset()
+        /// <summary>Forgets the overlaps of the last step (called by Engine.Reset).</summary>
+        internal static void Reset()
         {
             Touching.Clear();
         }
@@ -84,20 +85,13 @@ namespace UnityEngine
                 body.Step(dt);
             }
 
-            List<Collider> colliders = new List<Collider>();
-            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
-            {
-                if (collider.enabled)
-                {
-                    colliders.Add(collider);
-                }
-            }
+            Collider[] colliders = Array.FindAll(Object.FindObjectsOfType<Collider>(), collider => collider.enabled);
 
             List<(Collider, Collider)> entered = new List<(Collider, Collider)>();
             List<(Collider, Collider)> staying = new List<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
+            for (int i = 0; i < colliders.Length; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i];
                     Collider b = colliders[j];
@@ -115,10 +109,7 @@ namespace UnityEngine
             }
 
             Touching.Clear();
-            foreach ((Collider, Collider) pair in staying)
-            {
-                Touching.Add(pair);
-            }
+            Touching.UnionWith(staying);
 
             foreach ((Collider first, Collider second) in entered)
             {
@@ -158,11 +149,11 @@ namespace UnityEngine
         {
             if (first != null && second != null && first.gameObject.activeInHierarchy)
             {
-                first.gameObject.SendMessage(message, second);
+                Messages.SendMessage(first.gameObject, message, second);
             }
             if (first != null && second != null && second.gameObject.activeInHierarchy)
             {
-                second.gameObject.SendMessage(message, first);
+                Messages.SendMessage(second.gameObject, message, first);
             }
         }
     }
