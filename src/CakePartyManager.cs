@@ -76,6 +76,8 @@ public partial class CakePartyManager : NetworkBehaviour
                     Manager.DeletePlayer(i);
                 }
             }
+            // A spectator who leaves is not brought back by the next reset.
+            Manager.UnregistPlayers.RemoveAll(player => player.OwnerClientId == client);
         }
     };
 

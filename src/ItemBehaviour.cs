@@ -25,12 +25,12 @@ public class ItemBehaviour : MonoBehaviour
         RandomVector = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f));
         StartCoroutine(TimeToDestroy());
         // A child item copies its parent's name, flies along its own forward and freezes the
-        // parent's speed.
+        // parent's speed; the lookup starts at the parent, as the child's own item comes first.
         if (transform.parent != null)
         {
             name = transform.parent.name;
             TargetDirection = transform.TransformDirection(Vector3.forward);
-            GetComponentInParent<ItemBehaviour>().DisableFlying();
+            transform.parent.GetComponentInParent<ItemBehaviour>().DisableFlying();
         }
         StartPosition = transform.position;
     }

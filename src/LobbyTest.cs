@@ -63,8 +63,8 @@ public class LobbyTest : NetworkBehaviour
 
     async void Authenticate()
     {
-        // Once services are initialised, further clicks do nothing.
-        if (UnityServices.State != ServicesInitializationState.Initialized)
+        // Once signed in, further clicks do nothing; a failed sign-in can be tried again.
+        if (UnityServices.State != ServicesInitializationState.Initialized || !AuthenticationService.Instance.IsSignedIn)
         {
             await UnityServices.InitializeAsync();
             await AuthenticationService.Instance.SignInAnonymouslyAsync();

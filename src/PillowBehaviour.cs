@@ -38,9 +38,9 @@ public class PillowBehaviour : MonoBehaviour
     {
         if (FirstTest)
         {
-            FirstTest = false;
             if (!other.isTrigger || other.tag == "Player")
             {
+                FirstTest = false;
                 DestroyObject();
             }
         }

@@ -402,7 +402,10 @@ public partial class PlayerCtrl : NetworkBehaviour
         int ID = cakePartyManager.RegistNewPlayer(_PlayerNetworkObject, Name);
 
         if (ID < 0)
+        {
             _PlayerNetworkObject.Despawn();
+            return;
+        }
 
         PlayerID = ID;
         SetPlayerIDClientRpc(ID, SpecificClient(_PlayerNetworkObject));

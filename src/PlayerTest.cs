@@ -115,7 +115,7 @@ public class PlayerTest : NetworkBehaviour
 
         if (IsClient || IsHost)
         {
-            if (IsOwner) // it needs to be the owner, since this RPC is called sending to everyone connected, but it cannot use the apple inside the player without originating from they.
+            if (!IsOwner) // the owner has already thrown its apple in Update, so only the other copies detach and throw it here
             {
                 AppleRef.TryGet(out NetworkObject apple);
                 apple.GetComponent<AppleTest>().SetParentTransform(null); // dettaches the apple from the player. It is just giving a information that an owner is throwing an apple
@@ -200,7 +200,7 @@ public class PlayerTest : NetworkBehaviour
         {
             if (other.tag == "Apple") // Check tag of the objecy
             {
-                Destroy(other.gameObject); // Destroy apple
+                DestroyAppleServerRpc(other.GetComponent<NetworkObject>()); // Destroy apple on the server, which despawns it everywhere
                 Health -= 10; // Lose 10 HP
                 HealtTxt.text = Health.ToString(); // put health on the text
                 if (Health <= 0) // check if if the player should be dead or not
@@ -209,6 +209,12 @@ public class PlayerTest : NetworkBehaviour
                 }
             }
         }
+    }
+    [ServerRpc] // only a spawned apple's server may destroy it
+    private void DestroyAppleServerRpc(NetworkObjectReference AppleRef)
+    {
+        AppleRef.TryGet(out NetworkObject apple);
+        apple.Despawn();
     }
     private IEnumerator TimeToRespawn() // Coroutine to be alive again
     {

@@ -77,15 +77,16 @@ public class Portal : MonoBehaviour
     }
 
     /// <summary>
-    /// During the first 0.1 seconds, overlapping a solid collider breaks the portal.
+    /// During the first 0.1 seconds, overlapping a solid collider breaks the portal; other triggers
+    /// are ignored.
     /// </summary>
     private void OnTriggerStay(Collider other)
     {
         if (FirstTest)
         {
-            FirstTest = false;
             if (!other.isTrigger)
             {
+                FirstTest = false;
                 DestroyObject();
             }
         }

@@ -115,26 +115,35 @@ public class StartMenuUI : NetworkBehaviour
     async void ReAuthenticate()
     {
         LoadScreen.SetActive(true);
-        // Passing true also clears the cached credentials, so the next sign-in under the new
-        // profile name gets a fresh anonymous player.
-        AuthenticationService.Instance.SignOut(true);
+        try
+        {
+            // Passing true also clears the cached credentials, so the next sign-in under the new
+            // profile name gets a fresh anonymous player.
+            AuthenticationService.Instance.SignOut(true);
 
-        var Option = new InitializationOptions();
-        // The profile name comes from the name field, so different names on one machine sign in as
-        // different players.
-        Option.SetProfile(NameIF.text);
+            var Option = new InitializationOptions();
+            // The profile name comes from the name field, so different names on one machine sign in
+            // as different players.
+            Option.SetProfile(NameIF.text);
 
-        await UnityServices.InitializeAsync(Option);
-        await AuthenticationService.Instance.SignInAnonymouslyAsync();
-        LoadScreen.SetActive(false);
+            await UnityServices.InitializeAsync(Option);
+            await AuthenticationService.Instance.SignInAnonymouslyAsync();
+            LoadScreen.SetActive(false);
+        }
+        catch (Exception e)
+        {
+            ErrorNet.SetActive(true);
+            LoadScreen.SetActive(false);
+            Debug.Log(e);
+        }
     }
     async void Authenticate()
     {
         try 
         {
-            // Services are set up only once; a second press of the net button just hides the load
-            // screen.
-            if (UnityServices.State != ServicesInitializationState.Initialized)
+            // Services are set up and signed in only once; a second press of the net button just
+            // hides the load screen, unless the sign-in failed.
+            if (UnityServices.State != ServicesInitializationState.Initialized || !AuthenticationService.Instance.IsSignedIn)
             {
                 var Option = new InitializationOptions();
                 Option.SetProfile(NameIF.text);
@@ -144,7 +153,7 @@ public class StartMenuUI : NetworkBehaviour
             }
             LoadScreen.SetActive(false);
         }
-        catch (LobbyServiceException e)
+        catch (Exception e)
         {
             ErrorNet.SetActive(true);
             LoadScreen.SetActive(false);
@@ -187,7 +196,7 @@ public class StartMenuUI : NetworkBehaviour
             // code screen for StartGameBtn instead.
             StartGame();
         }
-        catch (LobbyServiceException e)
+        catch (Exception e)
         {
             ErrorNet.SetActive(true);
             LoadScreen.SetActive(false);
@@ -228,7 +237,7 @@ public class StartMenuUI : NetworkBehaviour
             // join.
             JoinCodeTxt.text = lobby.LobbyCode;
         }
-        catch (LobbyServiceException e)
+        catch (Exception e)
         {
             ErrorNet.SetActive(true);
             LoadScreen.SetActive(false);
@@ -249,8 +258,8 @@ public class StartMenuUI : NetworkBehaviour
                 LoadScreen.SetActive(false);
                 return;
             }
-            // A lobby that has no "BCP" entry throws KeyNotFoundException, which this catch does
-            // not handle.
+            // A lobby that has no "BCP" entry throws KeyNotFoundException, which the catch shows as
+            // a network error.
             JoinAllocation joinAllocation = await RelayService.Instance.JoinAllocationAsync(lobby.Data["BCP"].Value);
             
             FindObjectOfType<UnityTransport>().SetClientRelayData(joinAllocation.RelayServer.IpV4, (ushort)joinAllocation.RelayServer.Port, joinAllocation.AllocationIdBytes, joinAllocation.Key, joinAllocation.ConnectionData, joinAllocation.HostConnectionData);
@@ -262,7 +271,7 @@ public class StartMenuUI : NetworkBehaviour
             // them along.
             NetworkManager.Singleton.StartClient();
         }
-        catch (LobbyServiceException e)
+        catch (Exception e)
         {
             ErrorNet.SetActive(true);
             LoadScreen.SetActive(false);
@@ -284,7 +293,7 @@ public class StartMenuUI : NetworkBehaviour
             NetworkManager.Singleton.StartClient();
 
         }
-        catch (LobbyServiceException e)
+        catch (Exception e)
         {
             Debug.Log(e);
             LoadScreen.SetActive(false);

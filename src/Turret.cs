@@ -156,17 +156,17 @@ public class Turret : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the first overlap report counts. Placement breaks the turret if it overlaps a solid
-    /// collider or a player, while other triggers are ignored. After 0.1 seconds DelayFirstTest
-    /// stops the check.
+    /// Placement breaks the turret if it overlaps a solid collider or a player, while other
+    /// triggers are ignored; the first such overlap ends the check. After 0.1 seconds
+    /// DelayFirstTest stops the check.
     /// </summary>
     private void OnTriggerStay(Collider other)
     {
         if (FirstTest)
         {
-            FirstTest = false;
             if (!other.isTrigger || other.tag == "Player")
             {
+                FirstTest = false;
                 DestroyObject();
             }
         }

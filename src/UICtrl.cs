@@ -217,9 +217,8 @@ public class UICtrl : MonoBehaviour
         CharactersBtns[ChosenId].transform.GetChild(1).gameObject.SetActive(true);
         if (byServer)
         {
-            // This passes the absolute id to SelectCharacter, which treats it as a step from the
-            // current index. The result only equals ChosenId when the current selection is 0.
-            SelectCharacter(ChosenId);
+            // SelectCharacter takes a step from the current index, so the step to ChosenId is passed.
+            SelectCharacter(ChosenId - SelectedCharacter);
         }
     }
     /// <summary>
@@ -583,15 +582,15 @@ public class UICtrl : MonoBehaviour
         for (int i = 0; i < CharactersSlidersGO.Count; i++)
         {
 
-            CharactersSlidersGO[i].transform.parent.gameObject.SetActive(false);
-
             // GetComponentsInChildren includes the root transform itself, so the slider object is
-            // also hidden here and then shown again afterwards.
+            // also hidden here and then shown again afterwards. It finds only active objects, so
+            // the parent is hidden after it.
             Transform[] ChildTran = CharactersSlidersGO[i].transform.GetComponentsInChildren<Transform>();
             foreach (Transform child in ChildTran)
             {
                 child.gameObject.SetActive(false);
             }
+            CharactersSlidersGO[i].transform.parent.gameObject.SetActive(false);
             // WinsGO must have at least as many entries as CharactersSlidersGO.
             WinsGO[i].SetActive(false);
 

@@ -365,13 +365,14 @@ public class UICtrlLocal : MonoBehaviour
     {
         for (int x = 0; x < CharactersSlidersGO.Count; x++)
         {
-            CharactersSlidersGO[x].transform.parent.gameObject.SetActive(false);
             // GetComponentsInChildren also returns the root itself, which is why the loop is
-            // followed by re-enabling the root.
+            // followed by re-enabling the root. It finds only active objects, so the parent is
+            // hidden after it.
             foreach (Transform tmp in CharactersSlidersGO[x].transform.GetComponentsInChildren<Transform>())
             {
                 tmp.gameObject.SetActive(false);
             }
+            CharactersSlidersGO[x].transform.parent.gameObject.SetActive(false);
             WinsGO[x].SetActive(false);
             CharactersSlidersGO[x].SetActive(true);
         }

@@ -126,14 +126,22 @@ public class OnlinePartyTests : SceneTest
         Assert.True(Find("MainCamera").transform.position.z > camera.z);
     }
 
-    /// <summary>Job 13: the left button throws a cupcake ahead, one fewer, with a 0.2 s cooldown.</summary>
+    /// <summary>Job 13: the left button throws a cupcake ahead, one fewer, with a 0.2 s cooldown; an item made a child of it stops it and flies on.</summary>
     [Fact]
     public void LeftMouseThrowsACupcake()
     {
         Host("click ReadyBtn\nwait 4\nmouse 9 40\npress Mouse0\nrelease Mouse0");
 
         Assert.Equal("29", Text("CupcakesTxt"));
-        Assert.True(Find("Cupcake0").transform.position.z > 2);
+        Transform cupcake = Find("Cupcake0").transform;
+        Assert.True(cupcake.position.z > 2);
+
+        Transform child = Object.Instantiate(Field<GameObject>(Manager, "Cupcake"), cupcake).transform;
+        Play("step");
+        Vector3 stopped = cupcake.position, flying = child.position;
+        Play("step");
+        Assert.Equal(stopped, cupcake.position);
+        Assert.NotEqual(flying, child.position);
 
         Play("press Mouse0\nrelease Mouse0");
         Assert.Equal("29", Text("CupcakesTxt"));
@@ -265,20 +273,22 @@ public class OnlinePartyTests : SceneTest
         Assert.True(Shown("WinsGO2"));
     }
 
-    /// <summary>Rule: a player registering mid-round is a spectator (ID 6, UI hidden) until a reset registers it.</summary>
+    /// <summary>Rule: a player registering mid-round is a spectator (ID 6, UI hidden) until a reset registers it; one who leaves first is not.</summary>
     [Fact]
     public void MidRoundJoinerSpectatesUntilReset()
     {
         Host("click ReadyBtn");
 
         Peer("Ann");
+        Peer("Cid");
 
         Assert.Single(Players);
         Assert.False(Shown("1"));
         Assert.True(Shown("StatusScreen"));
 
-        Play("press Escape\nrelease Escape\nclick ResetInGameBtn");
+        Play("disconnect 2\nstep\npress Escape\nrelease Escape\nclick ResetInGameBtn");
 
+        Assert.Equal(0, Debug.ErrorCount);
         Assert.Equal(2, Players.Count);
         Assert.True(Shown("1"));
         Assert.True(Shown("StatusScreen"));

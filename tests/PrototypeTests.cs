@@ -38,11 +38,16 @@ public class PrototypeTests : SceneTest
 
     static string Health(GameObject player) => player.GetComponentInChildren<Text>().text;
 
+    /// <summary>An apple on the player: PlayerTest's apples are spawned by the server, PlayerTest2's are local copies.</summary>
     static void Hit<T>(GameObject player, int times = 1) where T : Component
     {
         for (int i = 0; i < times; i++)
         {
-            Object.Instantiate(Field<GameObject>(player.GetComponent<T>(), "Apple"), player.transform.position, Quaternion.identity);
+            GameObject apple = Object.Instantiate(Field<GameObject>(player.GetComponent<T>(), "Apple"), player.transform.position, Quaternion.identity);
+            if (typeof(T) == typeof(PlayerTest))
+            {
+                apple.GetComponent<NetworkObject>().Spawn();
+            }
             Engine.Step();
         }
     }
@@ -64,11 +69,15 @@ public class PrototypeTests : SceneTest
         return data;
     }
 
-    /// <summary>Job 28: sign-in swaps the buttons, the host keeps "BCPLobby" alive, another machine quick-joins.</summary>
+    /// <summary>Job 28: sign-in swaps the buttons (tried again after a failure), the host keeps "BCPLobby" alive, another machine quick-joins.</summary>
     [Fact]
     public void LobbyTestSignsInHostsAndQuickJoins()
     {
         Load("Prototype");
+        UnityServices.Offline = true;
+        Play("click AuthenticateBtn");
+        Assert.True(Shown("AuthenticateBtn"));
+        UnityServices.Offline = false;
         Play("click AuthenticateBtn");
         Assert.True(Shown("CreateLobbyBtn") && Shown("JoinLobbyBtn") && !Shown("AuthenticateBtn") && !Shown("NameTxt"));
         Play("click CreateLobbyBtn");
@@ -103,7 +112,9 @@ public class PrototypeTests : SceneTest
         Play("press Fire1");
         Assert.Null(test.AppleToThrow);
         float x = apple.transform.position.x;
-        Play("step 5");
+        Play("step");
+        Assert.Equal(2000 * Time.fixedDeltaTime, apple.GetComponent<Rigidbody>().velocity.magnitude, 1);
+        Play("step 4");
         Assert.True(apple.transform.position.x > x + 1);
         Play("wait 0.6");
         Assert.NotNull(test.AppleToThrow);

@@ -3,6 +3,7 @@ using TMPro;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
 using Unity.Services.Authentication;
+using Unity.Services.Core;
 using Unity.Services.Lobbies;
 using Unity.Services.Lobbies.Models;
 using Unity.Services.Relay;
@@ -60,6 +61,23 @@ public class StartMenuTests : SceneTest
         Assert.NotNull(Player);
         Assert.NotEqual(bob, Player);
         Assert.False(Shown("LoadScreen"));
+    }
+
+    /// <summary>Job 2 with no network: a failed sign-in shows ErrorNet and hides LoadScreen, from NetBtn and ReloadBtn; NetBtn tries again.</summary>
+    [Fact]
+    public void FailedSignInShowsErrorNetAndCanBeTriedAgain()
+    {
+        Load("StartMenu");
+        UnityServices.Offline = true;
+        Play("type NameIF Bob\nclick NetBtn");
+        Assert.True(Shown("ErrorNet") && !Shown("LoadScreen"));
+        UnityServices.Offline = false;
+        Play("click NetBtn");
+        Assert.NotNull(Player);
+        UnityServices.Offline = true;
+        Play("click ReloadBtn");
+        Assert.False(Shown("LoadScreen"));
+        Assert.Null(Player);
     }
 
     /// <summary>Job 3: a public lobby holding the relay code, the name child, the host, MainGame.</summary>

@@ -27,7 +27,7 @@ namespace Unity.Services.Authentication
         {
         }
 
-        /// <summary>Read by the lobby service; not called by the scripts.</summary>
+        /// <summary>Read by LobbyTest and the lobby service.</summary>
         public bool IsSignedIn { get; private set; }
 
         /// <summary>The signed-in player's id, or null; read by the lobby service and the tests.</summary>

@@ -19,8 +19,8 @@ namespace Unity.Services.Relay
     }
 
     /// <summary>
-    /// The relay server, in memory, at this machine's loopback. The scripts catch no relay error,
-    /// so an unknown allocation or join code is an ArgumentException.
+    /// The relay server, in memory, at this machine's loopback. An unknown allocation or join code
+    /// is an ArgumentException.
     /// </summary>
     public class RelayServiceInstance
     {

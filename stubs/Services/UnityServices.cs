@@ -30,34 +30,37 @@ namespace Unity.Services.Core
         /// <summary>The profile taken from the last InitializationOptions (read by sign-in).</summary>
         internal static string Profile { get; private set; } = DefaultProfile;
 
+        /// <summary>
+        /// Host hook: while set, the sign-in, lobby and relay servers can't be reached, as with no
+        /// network; setting up the services needs no server.
+        /// </summary>
+        public static bool Offline { get; set; }
+
         /// <summary>Initializes with the default profile, or keeps the current one if already initialized.</summary>
         public static Task InitializeAsync()
         {
-            return ServiceTask.Run(() =>
+            if (State != ServicesInitializationState.Initialized)
             {
-                if (State != ServicesInitializationState.Initialized)
-                {
-                    Profile = DefaultProfile;
-                }
-                State = ServicesInitializationState.Initialized;
-            });
+                Profile = DefaultProfile;
+            }
+            State = ServicesInitializationState.Initialized;
+            return Task.CompletedTask;
         }
 
         /// <summary>Initializes (again) with the options' profile, the default one if none was set.</summary>
         public static Task InitializeAsync(InitializationOptions options)
         {
-            return ServiceTask.Run(() =>
-            {
-                Profile = options?.Profile ?? DefaultProfile;
-                State = ServicesInitializationState.Initialized;
-            });
+            Profile = options?.Profile ?? DefaultProfile;
+            State = ServicesInitializationState.Initialized;
+            return Task.CompletedTask;
         }
 
-        /// <summary>Host hook: back to uninitialized with the default profile.</summary>
+        /// <summary>Host hook: back to uninitialized with the default profile, online.</summary>
         public static void Reset()
         {
             State = ServicesInitializationState.Uninitialized;
             Profile = DefaultProfile;
+            Offline = false;
         }
     }
 }
