@@ -56,7 +56,7 @@ public class LocalGameTests : SceneTest
         return moved;
     }
 
-    /// <summary>Job 24: the time slider, the portraits for each player in turn (not player 1's for player 2), then the countdown and the round.</summary>
+    /// <summary>The time slider, the portraits for each player in turn (not player 1's for player 2), then the countdown and the round.</summary>
     [Fact]
     public void SettingsAndCharacterChoiceStartTheRound()
     {
@@ -86,7 +86,7 @@ public class LocalGameTests : SceneTest
         Assert.True(Shown("ApplejackHat(Clone)"));
     }
 
-    /// <summary>Job 25: each player moves, aims and throws with its own keys, its HUD and camera follow it, the listener sits between the cameras; A+I+D turns player 2 where it moves.</summary>
+    /// <summary>Each player moves, aims and throws with its own keys, its HUD and camera follow it, the listener sits between the cameras; A+I+D turns player 2 where it moves.</summary>
     [Fact]
     public void TwoPlayersPlayWithTheirOwnKeysHudsAndCameras()
     {
@@ -110,7 +110,7 @@ public class LocalGameTests : SceneTest
         Assert.Equal(0, Debug.ErrorCount);
     }
 
-    /// <summary>Job 26: a hit scores for the thrower and fills the target's meter and vignette; a scene bonus is picked, used, and back after 5 s.</summary>
+    /// <summary>A hit scores for the thrower and fills the target's meter and vignette; a scene bonus is picked, used, and back after 5 s.</summary>
     [Fact]
     public void LocalHitsScoreAndBonusesArePickedUsedAndBack()
     {
@@ -133,7 +133,7 @@ public class LocalGameTests : SceneTest
         Assert.True(bonus.enabled);
     }
 
-    /// <summary>Job 27: the end screen marks the winner; reset returns to the prepare screen with the choice cleared; the pause menu mutes the music and leaves for StartMenu.</summary>
+    /// <summary>The end screen marks the winner; reset returns to the prepare screen with the choice cleared; the pause menu mutes the music and leaves for StartMenu.</summary>
     [Fact]
     public void EndScreenMarksTheWinnerAndResetClearsTheChoice()
     {

@@ -43,7 +43,7 @@ public class OnlinePartyTests : SceneTest
         Play("rpc " + NetworkManager.Singleton.ConnectedClientsIds.Last() + " RegistPlayerServerRpc me " + name);
     }
 
-    /// <summary>Job 8: the host's player registers, its row, slider and reset buttons show, Pinkie is given and taken; a remote player registers with the next free character, the host's choice unchanged.</summary>
+    /// <summary>The host's player registers, its row, slider and reset buttons show, Pinkie is given and taken; a remote player registers with the next free character, the host's choice unchanged.</summary>
     [Fact]
     public void HostJoinsThePartyWithTheFirstFreeCharacter()
     {
@@ -67,7 +67,7 @@ public class OnlinePartyTests : SceneTest
         Assert.Equal(0, Debug.ErrorCount);
     }
 
-    /// <summary>Job 9: choosing Twilight frees Pinkie and marks Twilight taken and chosen; the selectors wrap around.</summary>
+    /// <summary>Choosing Twilight frees Pinkie and marks Twilight taken and chosen; the selectors wrap around.</summary>
     [Fact]
     public void CharacterButtonChangesTheChoice()
     {
@@ -82,7 +82,7 @@ public class OnlinePartyTests : SceneTest
         Assert.False(Shown("TwilightPortrait"));
     }
 
-    /// <summary>Job 10: the slider sets the round in minutes and its label.</summary>
+    /// <summary>The slider sets the round in minutes and its label.</summary>
     [Fact]
     public void TimeSliderSetsTheRoundLength()
     {
@@ -92,7 +92,7 @@ public class OnlinePartyTests : SceneTest
         Assert.Equal(120, UI.GetTimeToPlay());
     }
 
-    /// <summary>Job 11: ready starts the countdown, places the player and dresses it as Applejack with the hat.</summary>
+    /// <summary>Ready starts the countdown, places the player and dresses it as Applejack with the hat.</summary>
     [Fact]
     public void ReadyStartsTheRoundAsApplejack()
     {
@@ -110,7 +110,7 @@ public class OnlinePartyTests : SceneTest
         Assert.NotEqual(0, Find("TimersArrow").transform.eulerAngles.z);
     }
 
-    /// <summary>Job 12: W pushes the player forward and the camera follows.</summary>
+    /// <summary>W pushes the player forward and the camera follows.</summary>
     [Fact]
     public void WMovesThePlayerAndTheCamera()
     {
@@ -126,7 +126,7 @@ public class OnlinePartyTests : SceneTest
         Assert.True(Find("MainCamera").transform.position.z > camera.z);
     }
 
-    /// <summary>Job 13: the left button throws a cupcake ahead, one fewer, with a 0.2 s cooldown; an item made a child of it stops it and flies on.</summary>
+    /// <summary>The left button throws a cupcake ahead, one fewer, with a 0.2 s cooldown; an item made a child of it stops it and flies on.</summary>
     [Fact]
     public void LeftMouseThrowsACupcake()
     {
@@ -149,7 +149,7 @@ public class OnlinePartyTests : SceneTest
         Assert.Equal("28", Text("CupcakesTxt"));
     }
 
-    /// <summary>Job 19: at 0 "Конец!", then the end screen with the name, points and win mark; the player stops.</summary>
+    /// <summary>At 0 "Конец!", then the end screen with the name, points and win mark; the player stops.</summary>
     [Fact]
     public void RoundEndShowsTheResults()
     {
@@ -168,7 +168,7 @@ public class OnlinePartyTests : SceneTest
         Assert.Equal(new Vector3(9, 0, 0), Me.transform.position);
     }
 
-    /// <summary>Job 20: ResetBtn at the end, or ResetInGameBtn mid-round (stopping the timer), brings back the prepare screen, clearing ready marks, points, the hat and obstacles.</summary>
+    /// <summary>ResetBtn at the end, or ResetInGameBtn mid-round (stopping the timer), brings back the prepare screen, clearing ready marks, points, the hat and obstacles.</summary>
     [Fact]
     public void ResetButtonsReturnToThePrepareScreen()
     {
@@ -195,7 +195,7 @@ public class OnlinePartyTests : SceneTest
         Assert.False(Shown("EndScreen"));
     }
 
-    /// <summary>Job 21: a client that leaves is removed from the party; losing the host returns to StartMenu.</summary>
+    /// <summary>A client that leaves is removed from the party; losing the host returns to StartMenu.</summary>
     [Fact]
     public void LeavingClientIsRemoved()
     {
@@ -216,7 +216,7 @@ public class OnlinePartyTests : SceneTest
         Assert.False(NetworkManager.Singleton.IsListening);
     }
 
-    /// <summary>Job 22: Escape toggles the pause menu, MuteMusicBtn mutes the music, ToMainMenuBtn returns to StartMenu.</summary>
+    /// <summary>Escape toggles the pause menu, MuteMusicBtn mutes the music, ToMainMenuBtn returns to StartMenu.</summary>
     [Fact]
     public void PauseMenuMutesAndLeaves()
     {

@@ -43,7 +43,7 @@ public class OnlinePlayTests : SceneTest
 
     private static string Points(int id) => Find("PlayersPointsTxt" + id).GetComponent<TMPro.TextMeshProUGUI>().text;
 
-    /// <summary>Job 14: the host's cupcake on Ann scores for the host with the hit sound; Ann's on the host scores for her and fills the host's saturation with the vignette.</summary>
+    /// <summary>The host's cupcake on Ann scores for the host with the hit sound; Ann's on the host scores for her and fills the host's saturation with the vignette.</summary>
     [Fact]
     public void CupcakeHitScoresAndFillsSaturation()
     {
@@ -60,7 +60,7 @@ public class OnlinePlayTests : SceneTest
         Assert.Equal(0, Debug.ErrorCount);
     }
 
-    /// <summary>Job 15: a pan picked with the right button held shows its icon; the next click throws it.</summary>
+    /// <summary>A pan picked with the right button held shows its icon; the next click throws it.</summary>
     [Fact]
     public void RightButtonPicksPanAndNextReleaseThrowsIt()
     {
@@ -75,7 +75,7 @@ public class OnlinePlayTests : SceneTest
         Assert.True(Shown("FlyingPan(Clone)"));
     }
 
-    /// <summary>Job 17: an obstacle bonus taken in passing is placed on release; a sneeze cloud pushes, a soap road follows.</summary>
+    /// <summary>An obstacle bonus taken in passing is placed on release; a sneeze cloud pushes, a soap road follows.</summary>
     [Fact]
     public void ObstacleBonusIsPlacedAndObstaclesAct()
     {
@@ -98,7 +98,7 @@ public class OnlinePlayTests : SceneTest
         Assert.Equal(1 + (int)((soap.transform.position.z - me.transform.position.z) / 3), soap.transform.childCount);
     }
 
-    /// <summary>Job 18: Applejack wears the hat, which follows the head.</summary>
+    /// <summary>Applejack wears the hat, which follows the head.</summary>
     [Fact]
     public void ApplejackHatFollowsHead()
     {
@@ -109,7 +109,7 @@ public class OnlinePlayTests : SceneTest
         Assert.True(me.transform.position.z > 1);
     }
 
-    /// <summary>Job 23: a player who walks into the void is put back on the safe point.</summary>
+    /// <summary>A player who walks into the void is put back on the safe point.</summary>
     [Fact]
     public void VoidPutsPlayerOnSafePoint()
     {
@@ -140,7 +140,7 @@ public class OnlinePlayTests : SceneTest
         Assert.True(pan.enabled);
     }
 
-    /// <summary>Job 16: walking onto a spawner's pan adds 20 cupcakes and takes it; the spawner brings a new bonus TimeToWait after, once; another peer's delete by index works, a bad index is ignored.</summary>
+    /// <summary>Walking onto a spawner's pan adds 20 cupcakes and takes it; the spawner brings a new bonus TimeToWait after, once; another peer's delete by index works, a bad index is ignored.</summary>
     [Fact]
     public void SpawnerRespawnsOnceAfterTimeToWait()
     {

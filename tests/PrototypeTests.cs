@@ -69,7 +69,7 @@ public class PrototypeTests : SceneTest
         return data;
     }
 
-    /// <summary>Job 28: sign-in swaps the buttons (tried again after a failure), the host keeps "BCPLobby" alive, another machine quick-joins.</summary>
+    /// <summary>Sign-in swaps the buttons (tried again after a failure), the host keeps "BCPLobby" alive, another machine quick-joins.</summary>
     [Fact]
     public void LobbyTestSignsInHostsAndQuickJoins()
     {
@@ -97,7 +97,7 @@ public class PrototypeTests : SceneTest
         Assert.True(NetworkManager.Singleton.IsClient && !NetworkManager.Singleton.IsServer);
     }
 
-    /// <summary>Job 29: move, aim, an apple carried 3 above every 0.5 s, Fire1 throws it.</summary>
+    /// <summary>Move, aim, an apple carried 3 above every 0.5 s, Fire1 throws it.</summary>
     [Fact]
     public void PlayerTestOwnerMovesAimsAndThrowsItsCarriedApple()
     {
@@ -136,7 +136,7 @@ public class PrototypeTests : SceneTest
         Assert.Equal(Vector3.up * 0.5f, player.transform.position);
     }
 
-    /// <summary>Job 30: Fire1 throws a new apple at once; a client's throw reaches the others as a copy with the force clamped.</summary>
+    /// <summary>Fire1 throws a new apple at once; a client's throw reaches the others as a copy with the force clamped.</summary>
     [Fact]
     public void PlayerTest2ThrowsAtOnceAndTheServerClampsTheCopy()
     {
@@ -170,7 +170,7 @@ public class PrototypeTests : SceneTest
         Assert.Equal(Vector3.up, player.transform.position);
     }
 
-    /// <summary>Job 31: the owner publishes its transform, another copy takes it; ClientNetworkTransform leaves the owner in charge.</summary>
+    /// <summary>The owner publishes its transform, another copy takes it; ClientNetworkTransform leaves the owner in charge.</summary>
     [Fact]
     public void PlayerNetworkCtrlCopiesFollowTheOwnersFullRotation()
     {

@@ -35,7 +35,7 @@ public class StartMenuTests : SceneTest
         Play("press Escape\nrelease Escape\nclick ToMainMenuBtn\ntype NameIF " + name + "\nclick ReloadBtn");
     }
 
-    /// <summary>Job 1: LocalBtn shows LoadScreen and loads MainGameLocal.</summary>
+    /// <summary>LocalBtn shows LoadScreen and loads MainGameLocal.</summary>
     [Fact]
     public void LocalBtnLoadsTheLocalGame()
     {
@@ -46,7 +46,7 @@ public class StartMenuTests : SceneTest
         Assert.NotNull(Object.FindObjectOfType<CakePartyManagerLocal>());
     }
 
-    /// <summary>Job 2: NetBtn signs in and hides LoadScreen, a second press keeps the player; ReloadBtn signs in a new player.</summary>
+    /// <summary>NetBtn signs in and hides LoadScreen, a second press keeps the player; ReloadBtn signs in a new player.</summary>
     [Fact]
     public void SignInHappensOnceUntilReload()
     {
@@ -63,7 +63,7 @@ public class StartMenuTests : SceneTest
         Assert.False(Shown("LoadScreen"));
     }
 
-    /// <summary>Job 2 with no network: a failed sign-in shows ErrorNet and hides LoadScreen, from NetBtn and ReloadBtn; NetBtn tries again.</summary>
+    /// <summary>With no network, a failed sign-in shows ErrorNet and hides LoadScreen, from NetBtn and ReloadBtn; NetBtn tries again.</summary>
     [Fact]
     public void FailedSignInShowsErrorNetAndCanBeTriedAgain()
     {
@@ -80,7 +80,7 @@ public class StartMenuTests : SceneTest
         Assert.Null(Player);
     }
 
-    /// <summary>Job 3: a public lobby holding the relay code, the name child, the host, MainGame.</summary>
+    /// <summary>A public lobby holding the relay code, the name child, the host, MainGame.</summary>
     [Fact]
     public void CreateLobbyBtnHostsAPublicLobbyAndLoadsTheGame()
     {
@@ -93,7 +93,7 @@ public class StartMenuTests : SceneTest
         Assert.NotNull(Object.FindObjectOfType<CakePartyManager>());
     }
 
-    /// <summary>Job 4: a private lobby, its code shown and copied, StartGameBtn loads MainGame.</summary>
+    /// <summary>A private lobby, its code shown and copied, StartGameBtn loads MainGame.</summary>
     [Fact]
     public void CreatePrivateLobbyBtnShowsTheCodeToCopyAndStartGameBtnLoadsTheGame()
     {
@@ -107,7 +107,7 @@ public class StartMenuTests : SceneTest
         Assert.NotNull(Object.FindObjectOfType<CakePartyManager>());
     }
 
-    /// <summary>Job 5 (and job 7's Escape, which frees a client left on the load screen).</summary>
+    /// <summary>A quick join by JoinLobbyBtn; Escape frees a client left on the load screen.</summary>
     [Fact]
     public void JoinLobbyBtnQuickJoinsTheOpenLobbyAsAClient()
     {
@@ -123,7 +123,7 @@ public class StartMenuTests : SceneTest
         Assert.False(Shown("LoadScreen"));
     }
 
-    /// <summary>Job 6: a client joins by the code; StartGameBtn does nothing on a client.</summary>
+    /// <summary>A client joins by the code; StartGameBtn does nothing on a client.</summary>
     [Fact]
     public void JoinPrivateLobbyBtnJoinsByTheTypedCode()
     {
@@ -142,7 +142,7 @@ public class StartMenuTests : SceneTest
         Assert.NotNull(Object.FindObjectOfType<StartMenuUI>());
     }
 
-    /// <summary>Job 7: the hosted lobby is pinged once 15 s of game time have passed, and the count starts again.</summary>
+    /// <summary>The hosted lobby is pinged once 15 s of game time have passed, and the count starts again.</summary>
     [Fact]
     public void HostedLobbyIsPingedEvery15Seconds()
     {

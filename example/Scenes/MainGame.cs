@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The online game scene (jobs 8-23), loaded over the network by the host.
+/// The online game scene, loaded over the network by the host.
 /// </summary>
 public static partial class Scenes
 {

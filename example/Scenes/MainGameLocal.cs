@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The split-screen scene (jobs 24-27), loaded by StartMenu's LocalBtn.
+/// The split-screen scene, loaded by StartMenu's LocalBtn.
 /// </summary>
 public static partial class Scenes
 {

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     /// <summary>
-    /// The prototype scene (jobs 28, 29, 31): players with PlayerTest, PlayerNetworkCtrl and ClientNetworkTransform.
+    /// The prototype scene: players with PlayerTest, PlayerNetworkCtrl and ClientNetworkTransform.
     /// </summary>
     private static void Prototype()
     {
@@ -16,7 +16,7 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The second prototype scene (jobs 28, 30, 31): players with PlayerTest2 and PlayerNetworkTest.
+    /// The second prototype scene: players with PlayerTest2 and PlayerNetworkTest.
     /// </summary>
     private static void Prototype2()
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 public static partial class Scenes
 {
     /// <summary>
-    /// The start menu (jobs 1-7): StartMenuUI with its buttons, fields, screens and errors, and the NetworkManager,
+    /// The start menu: StartMenuUI with its buttons, fields, screens and errors, and the NetworkManager,
     /// which stays across loads, so it is made only when none is left.
     /// </summary>
     private static void StartMenu()
