@@ -49,9 +49,9 @@ public class PlayerTest2 : NetworkBehaviour
             SwitchControllers();
             if (Input.GetButtonDown("Fire1"))
             {
-                // 0.0174532925 is degrees-to-radians, so Force points along the player's facing on
-                // the XZ plane (yaw 90 gives roughly (1,0,0)).
-                Vector3 Force = new Vector3(Mathf.Sin(transform.rotation.eulerAngles.y * 0.0174532925f), 0, Mathf.Cos(transform.rotation.eulerAngles.y * 0.0174532925f));
+                // Force points along the player's facing on the XZ plane (yaw 90 gives roughly
+                // (1,0,0)).
+                Vector3 Force = new Vector3(Mathf.Sin(transform.rotation.eulerAngles.y * Mathf.Deg2Rad), 0, Mathf.Cos(transform.rotation.eulerAngles.y * Mathf.Deg2Rad));
 
                 RequestThrowServerRpc(transform.position, Force.normalized * ThrowForce);
                 // The owner spawns its own apple at once instead of waiting for the round trip;
