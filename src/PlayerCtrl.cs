@@ -178,14 +178,14 @@ public partial class PlayerCtrl : NetworkBehaviour
     #region Shooting
     private void SwitchControllers()
     {
-        Vector2 Mouse_State = new Vector2(Input.GetAxis("RHorizontal"), Input.GetAxis("RVertical"));
+        Vector2 Joystick_State = new Vector2(Input.GetAxis("RHorizontal"), Input.GetAxis("RVertical"));
 
-        if (Mouse_State.magnitude > 0.1f)
+        if (Joystick_State.magnitude > 0.1f)
             Targeting = TargetingByJoystick;
         else
         {
-            Vector2 Joystick_state = new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
-            if (Joystick_state.magnitude > 0.1f)
+            Vector2 Mouse_State = new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
+            if (Mouse_State.magnitude > 0.1f)
                 Targeting = TargetingByMouse;
         }
 

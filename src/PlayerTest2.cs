@@ -104,8 +104,8 @@ public class PlayerTest2 : NetworkBehaviour
         }
         else
         {
-            Vector2 mousDir = new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
-            if (mousDir.magnitude > 0.1f)
+            Vector2 mouseDir = new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
+            if (mouseDir.magnitude > 0.1f)
             {
                 Targeting = TargetingByMouse;
             }
@@ -118,19 +118,19 @@ public class PlayerTest2 : NetworkBehaviour
     }
     void TargetingByMouse()
     {
-        Vector3 mouseAngle = Input.mousePosition - Camera.main.WorldToScreenPoint(transform.position);
+        Vector3 mouseDir = Input.mousePosition - Camera.main.WorldToScreenPoint(transform.position);
         // Atan2(x, y) rather than (y, x) gives an angle measured from screen-up, which lines up
         // with Euler yaw where 0 faces +Z.
-        float angleMouse = Mathf.Atan2(mouseAngle.x, mouseAngle.y) * Mathf.Rad2Deg;
+        float angleMouse = Mathf.Atan2(mouseDir.x, mouseDir.y) * Mathf.Rad2Deg;
         transform.rotation = Quaternion.Euler(0, angleMouse, 0);
     }
     void TargetingByJoystick()
     {
-        Vector2 controllerAngle = new Vector2(Input.GetAxis("RHorizontal"), Input.GetAxis("RVertical"));
-        if (controllerAngle.magnitude > 0.1f)
+        Vector2 controllerDir = new Vector2(Input.GetAxis("RHorizontal"), Input.GetAxis("RVertical"));
+        if (controllerDir.magnitude > 0.1f)
         {
-            float x = Mathf.Atan2(controllerAngle.x, controllerAngle.y) * Mathf.Rad2Deg;
-            transform.rotation = Quaternion.Euler(0, x, 0);
+            float angleController = Mathf.Atan2(controllerDir.x, controllerDir.y) * Mathf.Rad2Deg;
+            transform.rotation = Quaternion.Euler(0, angleController, 0);
         }
     }
     void CameraFollowing()
