@@ -340,42 +340,42 @@ public partial class PlayerCtrlLocal : MonoBehaviour
         // Enfoca la cámara como si de una cámara lenta se tratara del personaje
         CameraFollowing();
 
-        Vector3 Vertical = Vector3.zero;
+        Vector3 InputValues = Vector3.zero;
         if (!isFirstPlayer) // Jugador 2 con la flecha direccional (JugadorMando)
         {
-            Vertical = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
+            InputValues = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
             if (Input.GetKey(KeyCode.UpArrow))
-                Vertical += Vector3.forward;
+                InputValues += Vector3.forward;
             if (Input.GetKey(KeyCode.DownArrow))
-                Vertical += Vector3.back;
+                InputValues += Vector3.back;
             if (Input.GetKey(KeyCode.RightArrow))
-                Vertical += Vector3.right;
+                InputValues += Vector3.right;
             if (Input.GetKey(KeyCode.LeftArrow))
-                Vertical += Vector3.left;
-            if (!isPuffed && Aid && Vertical.magnitude > 0.1f)
+                InputValues += Vector3.left;
+            if (!isPuffed && Aid && InputValues.magnitude > 0.1f)
             {
 
-                float Angle = Mathf.Atan2(Vertical.x, Vertical.z) * Mathf.Rad2Deg;
+                float Angle = Mathf.Atan2(InputValues.x, InputValues.z) * Mathf.Rad2Deg;
                 transform.rotation = Quaternion.Euler(0, Angle, 0);
             }
         }
         else // Jugador 1 con WASD (JugadorMouse)
         {
             if (Input.GetKey(KeyCode.W))
-                Vertical += Vector3.forward;
+                InputValues += Vector3.forward;
             if (Input.GetKey(KeyCode.S))
-                Vertical += Vector3.back;
+                InputValues += Vector3.back;
             if (Input.GetKey(KeyCode.D))
-                Vertical += Vector3.right;
+                InputValues += Vector3.right;
             if (Input.GetKey(KeyCode.A))
-                Vertical += Vector3.left;
+                InputValues += Vector3.left;
         }
         // En el fondo el personaje se mueve y además rota de tal manera que la velocidad del movimiento sea diferente según donde está apuntando.
-        if (Vertical.magnitude > 0.1f) // Nota: el rigidbody tiene drag, no hace falta contraresistencia de velocidad para simular un desplazamiento delimitado
+        if (InputValues.magnitude > 0.1f) // Nota: el rigidbody tiene drag, no hace falta contraresistencia de velocidad para simular un desplazamiento delimitado
         {
             // The input is normalized, so diagonals and full stick tilt push with the same force,
             // MoveSpeed × ReducingSpeed = 130 at the usual factor of 1.
-            rig.AddForce(Vertical.normalized * MoveSpeed * ReducingSpeed);
+            rig.AddForce(InputValues.normalized * MoveSpeed * ReducingSpeed);
             // Se comprueba la velocidad del deslizamiento del personaje para cambiar el sonido de los pasos o dejarlo fijo
             // en caso de que exceda los 20, eso quiere decir que el personaje ya viene siendo empujado y no necesita los pasos.
             if(rig.velocity.magnitude > 20f)
@@ -403,7 +403,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
 
             // Evita la aparición de incongruencias de direccionalidad entre la rotación del personaje y su velocidad del movimiento
             // El producto punto compara las cercanias de dos direcciones [-1, 1].
-            if (Mathf.Abs(Vector3.Dot(DirectionByAngle(transform.rotation.eulerAngles.y), Vertical)) < 0.75)
+            if (Mathf.Abs(Vector3.Dot(DirectionByAngle(transform.rotation.eulerAngles.y), InputValues)) < 0.75)
                 anim.SetBool("isSideways", true);
             else
                 anim.SetBool("isSideways", false);
