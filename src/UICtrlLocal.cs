@@ -243,10 +243,10 @@ public class UICtrlLocal : MonoBehaviour
     {
         // uvRect.x wraps with % 1 so the scrolling offset stays in [0, 1) instead of growing
         // without bound.
-        float tmp = ChocolateWaveRImg1.uvRect.x + Time.deltaTime;
-        ChocolateWaveRImg1.uvRect = new Rect(tmp % 1f, 0f, 1f, 0.98f);
-        tmp = ChocolateWaveRImg2.uvRect.x + Time.deltaTime;
-        ChocolateWaveRImg2.uvRect = new Rect(tmp % 1f, 0f, 1f, 0.98f);
+        float WavePosX = ChocolateWaveRImg1.uvRect.x + Time.deltaTime;
+        ChocolateWaveRImg1.uvRect = new Rect(WavePosX % 1f, 0f, 1f, 0.98f);
+        WavePosX = ChocolateWaveRImg2.uvRect.x + Time.deltaTime;
+        ChocolateWaveRImg2.uvRect = new Rect(WavePosX % 1f, 0f, 1f, 0.98f);
 
         // Shrinks the countdown text by 1.5 per fixed step, so a size of 150 disappears after 100
         // steps.
@@ -368,9 +368,9 @@ public class UICtrlLocal : MonoBehaviour
             // GetComponentsInChildren also returns the root itself, which is why the loop is
             // followed by re-enabling the root. It finds only active objects, so the parent is
             // hidden after it.
-            foreach (Transform tmp in CharactersSlidersGO[x].transform.GetComponentsInChildren<Transform>())
+            foreach (Transform child in CharactersSlidersGO[x].transform.GetComponentsInChildren<Transform>())
             {
-                tmp.gameObject.SetActive(false);
+                child.gameObject.SetActive(false);
             }
             CharactersSlidersGO[x].transform.parent.gameObject.SetActive(false);
             WinsGO[x].SetActive(false);
