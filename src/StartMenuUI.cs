@@ -169,8 +169,7 @@ public class StartMenuUI : NetworkBehaviour
             string JoinCode = await RelayService.Instance.GetJoinCodeAsync(allocation.AllocationId);
             // The time since startup and the current lobby count go into the name so that two
             // lobbies made close together get different names.
-            string TimeCodeX = Time.realtimeSinceStartup.ToString();
-            string TimeCode = $"({TimeCodeX})";
+            string TimeCode = $"({Time.realtimeSinceStartup})";
             
             var lobbyOptions = new CreateLobbyOptions()
             {
@@ -209,8 +208,7 @@ public class StartMenuUI : NetworkBehaviour
         {
             Allocation allocation = await RelayService.Instance.CreateAllocationAsync(PlayerCount);
             string JoinCode = await RelayService.Instance.GetJoinCodeAsync(allocation.AllocationId);
-            string TimeCodeX = Time.realtimeSinceStartup.ToString();
-            string TimeCode = $"({TimeCodeX})";
+            string TimeCode = $"({Time.realtimeSinceStartup})";
 
             var lobbyOptions = new CreateLobbyOptions()
             {
