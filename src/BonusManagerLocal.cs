@@ -32,18 +32,12 @@ public class BonusManagerLocal : MonoBehaviour
       AllBonuses[BonusId].GetComponent<Collider>().enabled = false;
       AllBonuses[BonusId].GetComponent<MeshRenderer>().enabled = false;
 
-      AllBonuses[BonusId].GetComponent<Collider>().enabled = false;
-      AllBonuses[BonusId].GetComponent<MeshRenderer>().enabled = false;
-
       StartCoroutine(BonusCoolDown(BonusId));
    }
 
 
    void ActivateBonus(int BonusId)
    {
-      AllBonuses[BonusId].GetComponent<Collider>().enabled = true;
-      AllBonuses[BonusId].GetComponent<MeshRenderer>().enabled = true;
-
       AllBonuses[BonusId].GetComponent<Collider>().enabled = true;
       AllBonuses[BonusId].GetComponent<MeshRenderer>().enabled = true;
    }
