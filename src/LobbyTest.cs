@@ -105,7 +105,7 @@ public class LobbyTest : NetworkBehaviour
         catch (LobbyServiceException e) 
         {
             Debug.Log(e);
-        };
+        }
     }
 
 
@@ -125,7 +125,7 @@ public class LobbyTest : NetworkBehaviour
         catch (LobbyServiceException e)
         {
             Debug.Log(e);
-        };
+        }
     }
 
 }

@@ -244,12 +244,12 @@ public partial class PlayerCtrl : NetworkBehaviour
                 RequestToSpawnObstacleServerRpc(5, ObjectPosition, 0, PlayerID);
                 break;
             case Bonus.Portal:
-                ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 4); ;
+                ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 4);
                 obstacleManager.SpawnObstacle(6, ObjectPosition, 0, PlayerID, null);
                 RequestToSpawnObstacleServerRpc(6, ObjectPosition, 0, PlayerID);
                 break;
             case Bonus.Parasprite:
-                ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 5); ;
+                ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 5);
                 obstacleManager.SpawnObstacle(7, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, null);
                 RequestToSpawnObstacleServerRpc(7, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID);
                 break;
