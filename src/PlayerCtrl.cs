@@ -225,33 +225,33 @@ public partial class PlayerCtrl : NetworkBehaviour
                 break;
             case Bonus.Pillows:
                 ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 3);
-                obstacleManager.SpawnObstacle(2, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, null);
-                RequestToSpawnObstacleServerRpc(2, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID);
+                obstacleManager.SpawnObstacle((int)Bonus.Pillows, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, null);
+                RequestToSpawnObstacleServerRpc((int)Bonus.Pillows, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID);
                 break;
             case Bonus.SneezingPowder:
                 ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 5);
-                obstacleManager.SpawnObstacle(3, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, null);
-                RequestToSpawnObstacleServerRpc(3, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID);
+                obstacleManager.SpawnObstacle((int)Bonus.SneezingPowder, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, null);
+                RequestToSpawnObstacleServerRpc((int)Bonus.SneezingPowder, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID);
                 break;
             case Bonus.Soap:
                 ObjectPosition = transform.position;
-                obstacleManager.SpawnObstacle(4, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, transform);
-                RequestToSpawnObstacleServerRpc(4, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, net);
+                obstacleManager.SpawnObstacle((int)Bonus.Soap, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, transform);
+                RequestToSpawnObstacleServerRpc((int)Bonus.Soap, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, net);
                 break;
             case Bonus.Turret:
                 ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 6);
-                obstacleManager.SpawnObstacle(5, ObjectPosition, 0, PlayerID, null);
-                RequestToSpawnObstacleServerRpc(5, ObjectPosition, 0, PlayerID);
+                obstacleManager.SpawnObstacle((int)Bonus.Turret, ObjectPosition, 0, PlayerID, null);
+                RequestToSpawnObstacleServerRpc((int)Bonus.Turret, ObjectPosition, 0, PlayerID);
                 break;
             case Bonus.Portal:
                 ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 4);
-                obstacleManager.SpawnObstacle(6, ObjectPosition, 0, PlayerID, null);
-                RequestToSpawnObstacleServerRpc(6, ObjectPosition, 0, PlayerID);
+                obstacleManager.SpawnObstacle((int)Bonus.Portal, ObjectPosition, 0, PlayerID, null);
+                RequestToSpawnObstacleServerRpc((int)Bonus.Portal, ObjectPosition, 0, PlayerID);
                 break;
             case Bonus.Parasprite:
                 ObjectPosition = transform.position + transform.TransformDirection(Vector3.forward * 5);
-                obstacleManager.SpawnObstacle(7, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, null);
-                RequestToSpawnObstacleServerRpc(7, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID);
+                obstacleManager.SpawnObstacle((int)Bonus.Parasprite, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID, null);
+                RequestToSpawnObstacleServerRpc((int)Bonus.Parasprite, ObjectPosition, transform.rotation.eulerAngles.y, PlayerID);
                 break;
         }
         TakenBonus = Bonus.None;
@@ -725,7 +725,7 @@ public partial class PlayerCtrl : NetworkBehaviour
                 if(other.tag == "Pan" && TakenBonus != Bonus.CupcakePan)
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(0);
+                    PlayerUI.SetBonusActive((int)Bonus.CupcakePan);
                     TakenBonus = Bonus.CupcakePan;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -733,7 +733,7 @@ public partial class PlayerCtrl : NetworkBehaviour
                 else if(other.tag == "Carrot" && TakenBonus != Bonus.Carrot)
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(1);
+                    PlayerUI.SetBonusActive((int)Bonus.Carrot);
                     TakenBonus = Bonus.Carrot;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -741,7 +741,7 @@ public partial class PlayerCtrl : NetworkBehaviour
                 else if(other.tag == "Pillow" && TakenBonus != Bonus.Pillows)
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(2);
+                    PlayerUI.SetBonusActive((int)Bonus.Pillows);
                     TakenBonus = Bonus.Pillows;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -749,7 +749,7 @@ public partial class PlayerCtrl : NetworkBehaviour
                 else if(other.tag == "SneezingPowder" && TakenBonus != Bonus.SneezingPowder)
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(3);
+                    PlayerUI.SetBonusActive((int)Bonus.SneezingPowder);
                     TakenBonus = Bonus.SneezingPowder;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -757,7 +757,7 @@ public partial class PlayerCtrl : NetworkBehaviour
                 else if(other.tag == "Soap" && TakenBonus != Bonus.Soap)
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(4);
+                    PlayerUI.SetBonusActive((int)Bonus.Soap);
                     TakenBonus = Bonus.Soap;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -765,7 +765,7 @@ public partial class PlayerCtrl : NetworkBehaviour
                 else if(other.tag == "Turret" && TakenBonus != Bonus.Turret)
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(5);
+                    PlayerUI.SetBonusActive((int)Bonus.Turret);
                     TakenBonus = Bonus.Turret;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -773,7 +773,7 @@ public partial class PlayerCtrl : NetworkBehaviour
                 else if(other.tag == "Portal" && TakenBonus != Bonus.Portal)
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(6);
+                    PlayerUI.SetBonusActive((int)Bonus.Portal);
                     TakenBonus = Bonus.Portal;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -781,7 +781,7 @@ public partial class PlayerCtrl : NetworkBehaviour
                 else if(other.tag == "Parasprite" && TakenBonus != Bonus.Parasprite)
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(7);
+                    PlayerUI.SetBonusActive((int)Bonus.Parasprite);
                     TakenBonus = Bonus.Parasprite;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -809,42 +809,42 @@ public partial class PlayerCtrl : NetworkBehaviour
                 if(other.tag == "Pillow")
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(2);
+                    PlayerUI.SetBonusActive((int)Bonus.Pillows);
                     TakenBonus = Bonus.Pillows;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                 }
                 else if(other.tag == "SneezingPowder")
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(3);
+                    PlayerUI.SetBonusActive((int)Bonus.SneezingPowder);
                     TakenBonus = Bonus.SneezingPowder;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                 }
                 else if(other.tag == "Soap")
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(4);
+                    PlayerUI.SetBonusActive((int)Bonus.Soap);
                     TakenBonus = Bonus.Soap;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                 }
                 else if(other.tag == "Turret")
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(5);
+                    PlayerUI.SetBonusActive((int)Bonus.Turret);
                     TakenBonus = Bonus.Turret;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                 }
                 else if(other.tag == "Portal")
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(6);
+                    PlayerUI.SetBonusActive((int)Bonus.Portal);
                     TakenBonus = Bonus.Portal;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                 }
                 else if(other.tag == "Parasprite")
                 {
                     ItemPicked.Play();
-                    PlayerUI.SetBonusActive(7);
+                    PlayerUI.SetBonusActive((int)Bonus.Parasprite);
                     TakenBonus = Bonus.Parasprite;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                 }

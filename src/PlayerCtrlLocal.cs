@@ -289,28 +289,28 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 break;
             case Bonus.Pillows:
                 Vector3 SpawnPosition = transform.position + transform.TransformDirection(Vector3.forward * 2);
-                obstacleManager.SpawnObstacle(2, SpawnPosition, transform.rotation.eulerAngles.y, PlayerID, null);
+                obstacleManager.SpawnObstacle((int)Bonus.Pillows, SpawnPosition, transform.rotation.eulerAngles.y, PlayerID, null);
 
                 break;
             case Bonus.SneezingPowder:
                 SpawnPosition = transform.position + transform.TransformDirection(Vector3.forward * 5);
-                obstacleManager.SpawnObstacle(3, SpawnPosition, transform.rotation.eulerAngles.y, PlayerID, null);
+                obstacleManager.SpawnObstacle((int)Bonus.SneezingPowder, SpawnPosition, transform.rotation.eulerAngles.y, PlayerID, null);
                 break;
             case Bonus.Soap:
                 SpawnPosition = transform.position;
-                obstacleManager.SpawnObstacle(4, SpawnPosition, transform.rotation.eulerAngles.y, PlayerID, transform);
+                obstacleManager.SpawnObstacle((int)Bonus.Soap, SpawnPosition, transform.rotation.eulerAngles.y, PlayerID, transform);
                 break;
             case Bonus.Turret:
                 SpawnPosition = transform.position + transform.TransformDirection(Vector3.forward * 4);
-                obstacleManager.SpawnObstacle(5, SpawnPosition, 0, PlayerID, null);
+                obstacleManager.SpawnObstacle((int)Bonus.Turret, SpawnPosition, 0, PlayerID, null);
                 break;
             case Bonus.Portal:
                 SpawnPosition = transform.position + transform.TransformDirection(Vector3.forward * 4);
-                obstacleManager.SpawnObstacle(6, SpawnPosition, 0, PlayerID, null);
+                obstacleManager.SpawnObstacle((int)Bonus.Portal, SpawnPosition, 0, PlayerID, null);
                 break;
             case Bonus.Parasprite:
                 SpawnPosition = transform.position + transform.TransformDirection(Vector3.forward * 5);
-                obstacleManager.SpawnObstacle(7, SpawnPosition, transform.rotation.eulerAngles.y, PlayerID, null);
+                obstacleManager.SpawnObstacle((int)Bonus.Parasprite, SpawnPosition, transform.rotation.eulerAngles.y, PlayerID, null);
                 break;
         }
         TakenBonus = Bonus.None;
@@ -749,7 +749,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 // physics step.
                 if (other.tag == "Pan" && TakenBonus != Bonus.CupcakePan)
                 {
-                    PlayerUI.SetBonusActive2(0);
+                    PlayerUI.SetBonusActive2((int)Bonus.CupcakePan);
                     TakenBonus = Bonus.CupcakePan;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -757,7 +757,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Carrot" && TakenBonus != Bonus.Carrot)
                 {
-                    PlayerUI.SetBonusActive2(1);
+                    PlayerUI.SetBonusActive2((int)Bonus.Carrot);
                     TakenBonus = Bonus.Carrot;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -765,7 +765,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Pillow" && TakenBonus != Bonus.Pillows)
                 {
-                    PlayerUI.SetBonusActive2(2);
+                    PlayerUI.SetBonusActive2((int)Bonus.Pillows);
                     TakenBonus = Bonus.Pillows;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -773,7 +773,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "SneezingPowder" && TakenBonus != Bonus.SneezingPowder)
                 {
-                    PlayerUI.SetBonusActive2(3);
+                    PlayerUI.SetBonusActive2((int)Bonus.SneezingPowder);
                     TakenBonus = Bonus.SneezingPowder;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -781,7 +781,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Soap" && TakenBonus != Bonus.Soap)
                 {
-                    PlayerUI.SetBonusActive2(4);
+                    PlayerUI.SetBonusActive2((int)Bonus.Soap);
                     TakenBonus = Bonus.Soap;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -789,7 +789,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Turret" && TakenBonus != Bonus.Turret)
                 {
-                    PlayerUI.SetBonusActive2(5);
+                    PlayerUI.SetBonusActive2((int)Bonus.Turret);
                     TakenBonus = Bonus.Turret;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -797,7 +797,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Portal" && TakenBonus != Bonus.Portal)
                 {
-                    PlayerUI.SetBonusActive2(6);
+                    PlayerUI.SetBonusActive2((int)Bonus.Portal);
                     TakenBonus = Bonus.Portal;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -805,7 +805,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Parasprite" && TakenBonus != Bonus.Parasprite)
                 {
-                    PlayerUI.SetBonusActive2(7);
+                    PlayerUI.SetBonusActive2((int)Bonus.Parasprite);
                     TakenBonus = Bonus.Parasprite;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -839,42 +839,42 @@ public partial class PlayerCtrlLocal : MonoBehaviour
             {
                 if (other.tag == "Pillow" && TakenBonus != Bonus.Pillows)
                 {
-                    PlayerUI.SetBonusActive2(2);
+                    PlayerUI.SetBonusActive2((int)Bonus.Pillows);
                     TakenBonus = Bonus.Pillows;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "SneezingPowder" && TakenBonus != Bonus.SneezingPowder)
                 {
-                    PlayerUI.SetBonusActive2(3);
+                    PlayerUI.SetBonusActive2((int)Bonus.SneezingPowder);
                     TakenBonus = Bonus.SneezingPowder;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "Soap" && TakenBonus != Bonus.Soap)
                 {
-                    PlayerUI.SetBonusActive2(4);
+                    PlayerUI.SetBonusActive2((int)Bonus.Soap);
                     TakenBonus = Bonus.Soap;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "Turret" && TakenBonus != Bonus.Turret)
                 {
-                    PlayerUI.SetBonusActive2(5);
+                    PlayerUI.SetBonusActive2((int)Bonus.Turret);
                     TakenBonus = Bonus.Turret;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "Portal" && TakenBonus != Bonus.Portal)
                 {
-                    PlayerUI.SetBonusActive2(6);
+                    PlayerUI.SetBonusActive2((int)Bonus.Portal);
                     TakenBonus = Bonus.Portal;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "Parasprite" && TakenBonus != Bonus.Parasprite)
                 {
-                    PlayerUI.SetBonusActive2(7);
+                    PlayerUI.SetBonusActive2((int)Bonus.Parasprite);
                     TakenBonus = Bonus.Parasprite;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
@@ -887,7 +887,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
             {
                 if (other.tag == "Pan" && TakenBonus != Bonus.CupcakePan)
                 {
-                    PlayerUI.SetBonusActive1(0);
+                    PlayerUI.SetBonusActive1((int)Bonus.CupcakePan);
                     TakenBonus = Bonus.CupcakePan;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -895,7 +895,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Carrot" && TakenBonus != Bonus.Carrot)
                 {
-                    PlayerUI.SetBonusActive1(1);
+                    PlayerUI.SetBonusActive1((int)Bonus.Carrot);
                     TakenBonus = Bonus.Carrot;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -903,7 +903,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Pillow" && TakenBonus != Bonus.Pillows)
                 {
-                    PlayerUI.SetBonusActive1(2);
+                    PlayerUI.SetBonusActive1((int)Bonus.Pillows);
                     TakenBonus = Bonus.Pillows;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -911,7 +911,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "SneezingPowder" && TakenBonus != Bonus.SneezingPowder)
                 {
-                    PlayerUI.SetBonusActive1(3);
+                    PlayerUI.SetBonusActive1((int)Bonus.SneezingPowder);
                     TakenBonus = Bonus.SneezingPowder;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -919,7 +919,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Soap" && TakenBonus != Bonus.Soap)
                 {
-                    PlayerUI.SetBonusActive1(4);
+                    PlayerUI.SetBonusActive1((int)Bonus.Soap);
                     TakenBonus = Bonus.Soap;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -927,7 +927,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Turret" && TakenBonus != Bonus.Turret)
                 {
-                    PlayerUI.SetBonusActive1(5);
+                    PlayerUI.SetBonusActive1((int)Bonus.Turret);
                     TakenBonus = Bonus.Turret;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -935,7 +935,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Portal" && TakenBonus != Bonus.Portal)
                 {
-                    PlayerUI.SetBonusActive1(6);
+                    PlayerUI.SetBonusActive1((int)Bonus.Portal);
                     TakenBonus = Bonus.Portal;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -943,7 +943,7 @@ public partial class PlayerCtrlLocal : MonoBehaviour
                 }
                 else if (other.tag == "Parasprite" && TakenBonus != Bonus.Parasprite)
                 {
-                    PlayerUI.SetBonusActive1(7);
+                    PlayerUI.SetBonusActive1((int)Bonus.Parasprite);
                     TakenBonus = Bonus.Parasprite;
                     BonusPicked = true;
                     other.GetComponent<ObtainableBonus>().Deactivate();
@@ -970,42 +970,42 @@ public partial class PlayerCtrlLocal : MonoBehaviour
             {
                 if (other.tag == "Pillow" && TakenBonus != Bonus.Pillows)
                 {
-                    PlayerUI.SetBonusActive1(2);
+                    PlayerUI.SetBonusActive1((int)Bonus.Pillows);
                     TakenBonus = Bonus.Pillows;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "SneezingPowder" && TakenBonus != Bonus.SneezingPowder)
                 {
-                    PlayerUI.SetBonusActive1(3);
+                    PlayerUI.SetBonusActive1((int)Bonus.SneezingPowder);
                     TakenBonus = Bonus.SneezingPowder;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "Soap" && TakenBonus != Bonus.Soap)
                 {
-                    PlayerUI.SetBonusActive1(4);
+                    PlayerUI.SetBonusActive1((int)Bonus.Soap);
                     TakenBonus = Bonus.Soap;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "Turret" && TakenBonus != Bonus.Turret)
                 {
-                    PlayerUI.SetBonusActive1(5);
+                    PlayerUI.SetBonusActive1((int)Bonus.Turret);
                     TakenBonus = Bonus.Turret;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "Portal" && TakenBonus != Bonus.Portal)
                 {
-                    PlayerUI.SetBonusActive1(6);
+                    PlayerUI.SetBonusActive1((int)Bonus.Portal);
                     TakenBonus = Bonus.Portal;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
                 }
                 else if (other.tag == "Parasprite" && TakenBonus != Bonus.Parasprite)
                 {
-                    PlayerUI.SetBonusActive1(7);
+                    PlayerUI.SetBonusActive1((int)Bonus.Parasprite);
                     TakenBonus = Bonus.Parasprite;
                     other.GetComponent<ObtainableBonus>().Deactivate();
                     ItemPicked.Play();
