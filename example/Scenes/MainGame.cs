@@ -202,7 +202,16 @@ public static partial class Scenes
             rows.Add(row.gameObject);
         }
         Set(ui, "PlayersGO", rows);
-        Slider slider = Make("TimeToPlaySl", screen, null, typeof(Slider)).GetComponent<Slider>();
+        MakeTimeSlider(ui, screen);
+    }
+
+    /// <summary>
+    /// TimeToPlaySl, set to one minute and hidden until the manager shows it, with a caption and a label; for UICtrl
+    /// and UICtrlLocal.
+    /// </summary>
+    private static void MakeTimeSlider(MonoBehaviour ui, Transform parent)
+    {
+        Slider slider = Make("TimeToPlaySl", parent, null, typeof(Slider)).GetComponent<Slider>();
         slider.value = 1;
         MakeText("Caption", slider.transform, "Время игры");
         MakeText("Label", slider.transform, "1 минут");

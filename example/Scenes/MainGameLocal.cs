@@ -115,12 +115,7 @@ public static partial class Scenes
         Set(ui, "PrepareScreen", screen.gameObject);
         Transform settings = Make("SettingsScreen", screen).transform;
         Set(ui, "SettingsScreen", settings.gameObject);
-        Slider slider = Make("TimeToPlaySl", settings, null, typeof(Slider)).GetComponent<Slider>();
-        slider.value = 1;
-        MakeText("Caption", slider.transform, "Время игры");
-        MakeText("Label", slider.transform, "1 минут");
-        slider.gameObject.SetActive(false);
-        Set(ui, "TimeToPlaySl", slider);
+        MakeTimeSlider(ui, settings);
         Set(ui, "ResumeSettingsBtn", MakeButton("ResumeSettingsBtn", settings));
 
         Transform players = Make("PlayerNScreen", screen).transform;
